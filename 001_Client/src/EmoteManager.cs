@@ -1,0 +1,55 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using HockeyModules.ClientApi;
+using HockeyModules.ClientApi.CacheObjects;
+using HockeyModules.DataModel;
+using Newtonsoft.Json;
+using UnityEngine;
+
+public class EmoteManager : MonoBehaviour
+{
+    private Dictionary<EEmote, string[]> Emotes = new Dictionary<EEmote, string[]>();
+    private GameViewController m_GameView;
+
+    private void Start()
+    {
+        ClientApi.OnEmote += HandleEmote;
+
+        m_GameView = FindObjectOfType<GameViewController>();
+
+        var emoteJson = Resources.Load<TextAsset>("emotes");
+
+        // Maps each emote type to its list of candidate emote names.
+        Emotes = JsonConvert.DeserializeObject<Dictionary<EEmote, string[]>>(emoteJson.text);
+    }
+
+    void Update()
+    {
+    }
+
+    private void HandleEmote(Emote emote)
+    {
+        
+        // SingleOrDefault throws if two players are selected by the same id. If none is selected,
+        // the emote is skipped.
+        var playerView = ClientApi.Cache.GameState.Players.SelectMany(x => x.Value)
+                                                  .SingleOrDefault(x => x.SelectedBy == emote.PlayerId);
+
+        if (playerView == null)
+        {
+            Debug.LogWarning("Tried to play emote for player id " + emote.PlayerId + " but could not find selected player");
+            return;
+        }
+
+        // Picks one of the emote type's names at random. The upper bound is exclusive. A type
+        // missing from the JSON throws.
+        var ind = UnityEngine.Random.Range(0, Emotes[emote.EmoteType].Length);
+        m_GameView.PlayEmote(playerView.Id, Emotes[emote.EmoteType][ind]);
+    }
+
+    private void OnDestroy()
+    {
+        ClientApi.OnEmote -= HandleEmote;
+    }
+}

@@ -1,0 +1,19 @@
+using HockeyModules.DataModel;
+using SQLite4Unity3d;
+
+namespace LeagueDb
+{
+    /// <summary>
+    /// Single row per saved league; it has no key and CreateDB drops it when a new league starts.
+    /// </summary>
+    public class League
+    {
+        public League() { }
+
+        public string Team { get; set; }
+
+        public int NumWeeksInRegularSeason { get; set; }
+
+        public int NumRoundsInPlayoffs { get; set; }
+    }
+}

@@ -1,0 +1,30 @@
+using HockeyModules.DataModel;
+using SQLite4Unity3d;
+using UnityEngine;
+
+namespace LeagueDb
+{
+    /// <summary>
+    /// Winner is null until the game is reported; many queries use that null to mean the game is
+    /// still unplayed.
+    /// </summary>
+    public class LeagueGame
+    {
+        public LeagueGame() { }
+
+        [PrimaryKey(), AutoIncrement()]
+        public int Id { get; set; }
+
+        [Indexed()]
+        public int RoundId { get; set; }
+
+        [Indexed()]
+        public string HomeTeamName { get; set; }
+
+        [Indexed()]
+        public string Winner { get; set; }
+
+        [Indexed()]
+        public string AwayTeamName { get; set; }
+    }
+}

@@ -1,0 +1,37 @@
+using UnityEngine;
+
+public class Startup : MonoBehaviour {
+
+	private void Start () {
+		DontDestroyOnLoad (this);
+
+		string[] args = System.Environment.GetCommandLineArgs();
+
+		Cursor.visible = false;
+
+		string playerName = System.Environment.UserName;
+
+		// The Steam persona name replaces the OS user name only when Steam initialised.
+		if (SteamManager.Initialized) {
+			playerName = Steamworks.SteamFriends.GetPersonaName ();
+		}
+
+		Client.ServerSettings.Username = playerName;
+
+		// Args[1] is taken as a server ID and must parse as a long, or Start throws before any
+		// scene loads.
+		if (args.Length > 1) {
+			string serverID = args [1];
+			Client.ServerSettings.SetCurrentServer (long.Parse (serverID), false);
+			Client.ServerSettings.SetGameVisibility (Client.EGameVisibility.Friends);
+			LoadingScreen.Instance.LoadScene ("Client", true);
+		} else {
+			LoadingScreen.Instance.LoadScene ("Frontend", true);
+		}
+	}
+
+	private void Update () {
+		
+	}
+
+}

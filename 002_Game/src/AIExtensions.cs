@@ -1,0 +1,22 @@
+using Game.Physics;
+using HockeyModules.DataModel;
+using HockeyModules.Logger;
+using Newtonsoft.Json;
+using UnityEngine;
+
+public static class AIExtensions
+{
+	/// <summary>
+	/// Pass aim leads the receiver: the puck's travel time is estimated from passing speed, and the
+	/// target is where the receiver will be after that time.
+	/// </summary>
+	public static Vector GetPassVector(this HockeyPlayerPhysics from, HockeyPlayerPhysics to, float puckMass)
+	{
+		float num = from.PassPower / puckMass;
+		// Travel time is distance over speed, e.g. 10 units at speed 20 gives 0.5, so a receiver
+		// moving at 4 is led by 2 units.
+		double num2 = Vector.Distance(from.Position, to.Position) / (double)num;
+		Vector arrive = to.Position + to.Velocity * num2;
+		return arrive - from.Position;
+	}
+}

@@ -1,0 +1,33 @@
+using HockeyModules.DataModel;
+using System;
+using System.Collections.Generic;
+
+namespace Game
+{
+    public class Configuration
+    {
+        public Team HomeTeam;
+        public Team AwayTeam;
+        public Dictionary<ERole, string> HomeTeamNames;
+        public Dictionary<ERole, string> AwayTeamNames;
+        /// <summary>
+        /// Length set on the clock at each period reset.
+        /// </summary>
+        public TimeSpan PeriodLength = TimeSpan.FromMinutes(2);
+        public bool BroadcastServer = true;
+        public bool ListServer = true;
+        public string MasterServerIP = "203.0.113.10";
+        public int MasterServerPort = 14343;
+        public int GameServerPort = 14242;
+        public string ServerName = "Test Server";
+        public string AdminPassword = "password";
+        /// <summary>
+        /// When false, skaters are inactive until a human takes control of one.
+        /// </summary>
+        public bool AIEnabled = false;
+        public EGameDifficulty Difficulty = EGameDifficulty.Normal;
+
+
+
+    }
+}

@@ -1,0 +1,11 @@
+namespace Game
+{
+    /// <summary>
+    /// Difficulty levels.
+    /// </summary>
+    public enum EGameDifficulty
+    {
+        Easy,
+        Normal
+    }
+}

@@ -1,0 +1,44 @@
+using System.IO;
+using System.Linq;
+using HockeyModules.Networking.Interfaces;
+
+namespace HockeyModules.Networking.Dtos
+{
+	/// <summary>
+	/// Nine bytes: a one-byte Success, then PlayerId and RequestId as Int32s, in the same order in
+	/// both methods.
+	/// </summary>
+	public struct LeaveGameResponse : ISerializable
+	{
+		public int RequestId;
+		public bool Success;
+		public int PlayerId;
+		public void Deserialize(byte[] data)
+		{
+			using (MemoryStream stream = new MemoryStream(data))
+			{
+				using (BinaryReader writer = new BinaryReader(stream))
+				{
+					Success = writer.ReadBoolean();
+					PlayerId = writer.ReadInt32();
+					RequestId = writer.ReadInt32();
+				}
+			}
+		}
+
+		public byte[] Serialize()
+		{
+			using (MemoryStream mem = new MemoryStream())
+			{
+				using (BinaryWriter wri = new BinaryWriter(mem))
+				{
+					wri.Write(Success);
+					wri.Write(PlayerId);
+					wri.Write(RequestId);
+				}
+
+				return mem.ToArray();
+			}
+		}
+	}
+}

@@ -1,0 +1,59 @@
+using Game;
+using HockeyModules.Networking;
+using HockeyModules.Networking.Dtos;
+using HockeyModules.Networking.Interfaces;
+
+
+namespace HockeyModules.Server
+{
+    public class GameEventManager
+    {
+        IServer m_Server;
+
+        /// <summary>
+        /// Subscribes for the life of the events object; nothing here unsubscribes.
+        /// </summary>
+        public GameEventManager(IServer server, GameEvents events)
+        {
+            m_Server = server;
+            events.OnGoalScored += SendGoalEvent;
+            events.OnHit += SendHitEvent;
+            events.OnReset += SendResetEvent;
+            events.OnFaceoff += SendFaceoffEvent;
+        }
+
+        /// <summary>
+        /// Game events use reliable ordered channel 4, the same channel number GameServer uses for
+        /// the unreliable game state.
+        /// </summary>
+        void SendGoalEvent(Goal goal)
+        {
+            var dto = goal.ToDto();
+            var packet = new Packet(EPacketType.Goal, dto);
+            m_Server.SendAll(packet.Serialize(), null, EDeliveryMethod.ReliableOrdered, 4);
+            Logger.Trace("Goal Event: Scored by {0}, Assists: {1}, {2}", dto.Scorer, dto.Assist1, dto.Assist2);
+        }
+
+        void SendHitEvent(Hit hit)
+        {
+            var dto = hit.ToDto();
+            var packet = new Packet(EPacketType.Hit, dto);
+            m_Server.SendAll(packet.Serialize(), null, EDeliveryMethod.ReliableOrdered, 4);
+        }
+
+        void SendResetEvent()
+        {
+            var dto = new ResetDto();
+            var packet = new Packet(EPacketType.Reset, dto);
+            m_Server.SendAll(packet.Serialize(), null, EDeliveryMethod.ReliableOrdered, 4);
+        }
+
+        void SendFaceoffEvent()
+        {
+            // Faceoff carries no data, so a default struct is sent.
+            var dto = default(FaceoffDto);
+            var packet = new Packet(EPacketType.Faceoff, dto);
+            m_Server.SendAll(packet.Serialize(), null, EDeliveryMethod.ReliableOrdered, 4);
+        }
+    }
+}
