@@ -1,4 +1,3 @@
-using HockeyModules.DataModel.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -24,18 +23,18 @@ namespace HockeyModules.DataModel
         {
             var homePlayers = new List<HockeyPlayer>()
             {
-                new HockeyPlayer("Center man", ETeam.Home, ERole.C, 1),
-                new HockeyPlayer("Right wing", ETeam.Home, ERole.W, 2),
-                new HockeyPlayer("Left Defence", ETeam.Home, ERole.LD, 3),
-                new HockeyPlayer("Right Defense", ETeam.Home, ERole.RD, 4),
+                new HockeyPlayer("Center man", ETeam.Home, ERole.Center, 1),
+                new HockeyPlayer("Right wing", ETeam.Home, ERole.Right, 2),
+                new HockeyPlayer("Left Defence", ETeam.Home, ERole.LeftDefense, 3),
+                new HockeyPlayer("Right Defense", ETeam.Home, ERole.RightDefense, 4),
             };
 
             var awayPlayers = new List<HockeyPlayer>()
             {
-                new HockeyPlayer("Center man", ETeam.Away, ERole.C, 5),
-                new HockeyPlayer("Right wing", ETeam.Away, ERole.W, 6),
-                new HockeyPlayer("Left Defence", ETeam.Away, ERole.LD, 7),
-                new HockeyPlayer("Right Defense", ETeam.Away, ERole.RD, 8)
+                new HockeyPlayer("Center man", ETeam.Away, ERole.Center, 5),
+                new HockeyPlayer("Right wing", ETeam.Away, ERole.Right, 6),
+                new HockeyPlayer("Left Defence", ETeam.Away, ERole.LeftDefense, 7),
+                new HockeyPlayer("Right Defense", ETeam.Away, ERole.RightDefense, 8)
             };
 
             var puck = new Puck();

@@ -1,4 +1,3 @@
-using HockeyModules.DataModel.Interfaces;
 using System;
 using System.Linq;
 

@@ -71,7 +71,7 @@ namespace HockeyModules.DataModel
         public Vector Pursuit(Vector pos, Vector velocity, Vector evaderPos, Vector evaderVelocity, float maxSpeed)
         {
             var toEvader = evaderPos - pos;
-            var relativeHeading = (float)Vector.DotProduct(velocity, evaderVelocity);
+            var relativeHeading = (float)Vector.DotProduct(Vector.NormalizeOrDefault(velocity), Vector.NormalizeOrDefault(evaderVelocity));
 
             // If the evader is ahead and coming almost head-on, seek its current spot; otherwise
             // aim where it will be.

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using HockeyModules.DataModel;
-using HockeyModules.DataModel.GameModel;
 using HockeyModules.Networking.Dtos.GameModel;
 using HockeyModules.Networking.Interfaces;
 

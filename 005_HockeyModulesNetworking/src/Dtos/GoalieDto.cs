@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using HockeyModules.DataModel.GameModel;
 using HockeyModules.Networking.Interfaces;
 
 namespace HockeyModules.Networking.Dtos

@@ -1,0 +1,10 @@
+namespace HockeyModules.DataModel
+{
+    public enum EEmote
+    {
+        Hello,
+        Nice,
+        Taunt,
+        Sorry
+    }
+}

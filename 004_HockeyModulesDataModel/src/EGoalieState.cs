@@ -1,0 +1,9 @@
+namespace HockeyModules.DataModel
+{
+    public enum EGoalieState
+    {
+        Tracking,
+        Stunned,
+        Save
+    }
+}

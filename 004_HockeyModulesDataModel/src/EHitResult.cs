@@ -1,0 +1,9 @@
+namespace HockeyModules.DataModel
+{
+    public enum EHitResult
+    {
+        Hit,
+        Missed,
+        Stamina
+    }
+}

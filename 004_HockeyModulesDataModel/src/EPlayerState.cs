@@ -1,0 +1,10 @@
+namespace HockeyModules.DataModel
+{
+    public enum EPlayerState
+    {
+        Skating,
+        Falling,
+        Shooting,
+        FaceOff
+    }
+}

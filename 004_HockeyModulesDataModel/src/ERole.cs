@@ -1,0 +1,10 @@
+namespace HockeyModules.DataModel
+{
+    public enum ERole
+    {
+        Center,
+        Right,
+        LeftDefense,
+        RightDefense
+    }
+}

@@ -1,0 +1,19 @@
+namespace HockeyModules.DataModel
+{
+    public enum ESoundEvent
+    {
+        Boards,
+        Check,
+        CheckImpact,
+        Faceoff,
+        Fall,
+        Goal,
+        Pass,
+        PuckBounceHeadboard,
+        PuckHitsPost,
+        ReceivePuck,
+        Shot,
+        Skate,
+        matchStop
+    }
+}
