@@ -11,6 +11,8 @@ namespace HockeyModules.Networking
         Input,
         Initialization,
         GameEvents,
-        ServerEvents
+        ServerEvents,
+        Default,
+        Client
     }
 }
