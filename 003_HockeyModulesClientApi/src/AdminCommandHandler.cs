@@ -44,7 +44,7 @@ internal class AdminCommandHandler : IncomingDataHandler
         if (string.IsNullOrEmpty(password))
             password = " ";
 
-        SendAdminCommandRequest(EAdminCommand.SetAdminStatus, new[]{ password }, onResponse);
+        SendAdminCommandRequest(EAdminCommand.SetAdmin, new[]{ password }, onResponse);
     }
 
     public void Kick(int playerId, Action<AdminCommandResponse> onResponse)
@@ -59,7 +59,7 @@ internal class AdminCommandHandler : IncomingDataHandler
 
     public void ClearBan(Action<AdminCommandResponse> onResponse)
     {
-        SendAdminCommandRequest(EAdminCommand.ClearBanList, new string[]{ }, onResponse);
+        SendAdminCommandRequest(EAdminCommand.ClearBan, new string[]{ }, onResponse);
     }
 
     /// <summary>
@@ -72,7 +72,7 @@ internal class AdminCommandHandler : IncomingDataHandler
         var dto = new AdminCommandRequest
         {
             Parameters = paramaters,
-            NumParameters = 1,
+            NumParameters = paramaters.Length,
             RequestId = currentRequestId,
             RequestType = command
         };

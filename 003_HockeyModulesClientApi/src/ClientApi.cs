@@ -123,9 +123,9 @@ namespace HockeyModules.ClientApi
             // The init request is sent whether or not the connection succeeded.
             m_Connecting = false;
 
-            var initRequest = new Packet(EPacketType.Initialize, new InitRequest());
+            var initRequest = new Packet(EPacketType.InitRequest, new InitRequest());
 
-            s_Client.SendMessage(initRequest.Serialize(), EDeliveryMethod.Reliable, EMessageChannel.Init);
+            s_Client.SendMessage(initRequest.Serialize(), EDeliveryMethod.ReliableOrdered, EMessageChannel.Initialization);
         }
 
         /// <summary>
@@ -370,10 +370,10 @@ namespace HockeyModules.ClientApi
 
         public static void SendEmote(int id, EEmote emoteType)
         {
-            var emoteRequest = new Packet(EPacketType.RequestEmote, new EmoteDto() { EmoteType = emoteType, PlayerId = id});
+            var emoteRequest = new Packet(EPacketType.Emote, new EmoteDto() { EmoteType = emoteType, PlayerId = id});
             // Emotes are sent Unreliable directly and do not go through the channel table, so an
             // emote can be lost.
-            s_Client.SendMessage(emoteRequest.Serialize(), EDeliveryMethod.Unreliable, EMessageChannel.Emote);
+            s_Client.SendMessage(emoteRequest.Serialize(), EDeliveryMethod.Unreliable, EMessageChannel.Chat);
         }
         #endregion
 
@@ -393,7 +393,7 @@ namespace HockeyModules.ClientApi
                 inputCollection.Inputs = s_Cache.m_Inputs.Select(x=>x.Value.ToDto(x.Key)).ToArray();
                 inputCollection.NumInputs = inputCollection.Inputs.Length;
 
-                if(inputCollection.NumInputs > 0) SendMessage(EPacketType.InputCollection, inputCollection, EMessageChannel.State);
+                if(inputCollection.NumInputs > 0) SendMessage(EPacketType.Input, inputCollection, EMessageChannel.Input);
                 m_LastTick = DateTime.UtcNow;
             }
         }
@@ -406,9 +406,9 @@ namespace HockeyModules.ClientApi
         /// </summary>
         private static Dictionary<EMessageChannel, EDeliveryMethod> m_ChannelMappings = new Dictionary<EMessageChannel, EDeliveryMethod>()
         {
-            {EMessageChannel.Init, EDeliveryMethod.Reliable },
-            {EMessageChannel.Game, EDeliveryMethod.Reliable },
-            {EMessageChannel.State, EDeliveryMethod.Reliable}
+            {EMessageChannel.Initialization, EDeliveryMethod.ReliableOrdered },
+            {EMessageChannel.GameEvents, EDeliveryMethod.ReliableOrdered },
+            {EMessageChannel.Input, EDeliveryMethod.ReliableOrdered}
         };
         #endregion
 

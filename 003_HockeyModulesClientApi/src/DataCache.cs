@@ -80,7 +80,7 @@ namespace HockeyModules.ClientApi
         {
             get
             {
-                return m_Goals.Where(x => x.Scorer.Team == ETeam.HOME).Count();
+                return m_Goals.Where(x => x.Scorer.Team == ETeam.Home).Count();
             }
         }
 
@@ -88,7 +88,7 @@ namespace HockeyModules.ClientApi
         {
             get
             {
-                return m_Goals.Where(x => x.Scorer.Team == ETeam.AWAY).Count();
+                return m_Goals.Where(x => x.Scorer.Team == ETeam.Away).Count();
             }
         }
         

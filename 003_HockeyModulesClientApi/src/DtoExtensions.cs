@@ -33,7 +33,8 @@ public static class DtoExtensions
             Start = input.IsButtonPressed(EGamePadButton.Start) || input.IsButtonDown(EGamePadButton.Start),
             Select = input.IsButtonPressed(EGamePadButton.Select) || input.IsButtonDown(EGamePadButton.Select),
             RightStickX = (float)input.GetRightStick().x,
-            RightStickY = (float)input.GetRightStick().y
+            RightStickY = (float)input.GetRightStick().y,
+            LTrigger = input.IsButtonPressed(EGamePadButton.LeftTrigger) || input.IsButtonDown(EGamePadButton.LeftTrigger)
         };
     }
 
