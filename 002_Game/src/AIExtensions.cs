@@ -1,6 +1,5 @@
 using Game.Physics;
 using HockeyModules.DataModel;
-using HockeyModules.Logger;
 using Newtonsoft.Json;
 using UnityEngine;
 

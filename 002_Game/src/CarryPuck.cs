@@ -1,6 +1,6 @@
 using Game.Gameplay.AI;
 using Game.Physics;
-using Game.StateMachine;
+using static Game.StateMachine;
 using HockeyModules.DataModel;
 using System;
 using UnityEngine;

@@ -1,5 +1,4 @@
-using Game.Gameplay.Helpers;
-using HockeyModules.Logger;
+using HockeyModules;
 
 namespace Game
 {

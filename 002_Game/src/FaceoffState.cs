@@ -118,9 +118,9 @@ namespace Game
 		public static Dictionary<ERole, UnityEngine.Vector2> FaceoffPositions = new Dictionary<ERole, UnityEngine.Vector2>
 		{
 			{ ERole.Center, new UnityEngine.Vector2(1.5f, 0) },
-			{ ERole.Defense1, new UnityEngine.Vector2(1.25f, 6.0f) },
-			{ ERole.LeftWing, new UnityEngine.Vector2(8.0f, -3.25f) },
-			{ ERole.RightWing, new UnityEngine.Vector2(8.0f, 3.25f) }
+			{ ERole.Right, new UnityEngine.Vector2(1.25f, 6.0f) },
+			{ ERole.LeftDefense, new UnityEngine.Vector2(8.0f, -3.25f) },
+			{ ERole.RightDefense, new UnityEngine.Vector2(8.0f, 3.25f) }
 		};
 
 		private DateTime m_FaceoffTime = DateTime.MaxValue;
@@ -146,10 +146,10 @@ namespace Game
 			// Steering runs every frame in every sub-state, so skaters keep holding their spots
 			// while the puck drops.
 			m_Players[ETeam.Away].ForEach(p =>
-				p.Push(m_Steering.Arrive(FaceoffPositions[p.Role].FromUnityVector() * 1 + Offset, p.Position, p.Velocity, p.MaxSpeed, SteeringBehavior.Deceleration.Fast)));
+				p.Push(m_Steering.Arrive(FaceoffPositions[p.Role].FromUnityVector() * 1 + Offset, p.Position, p.Velocity, p.MaxSpeed, SteeringBehavior.Deceleration.fast)));
 
 			m_Players[ETeam.Home].ForEach(p =>
-				p.Push(m_Steering.Arrive(FaceoffPositions[p.Role].FromUnityVector() * -1 + Offset, p.Position, p.Velocity, p.MaxSpeed, SteeringBehavior.Deceleration.Fast)));
+				p.Push(m_Steering.Arrive(FaceoffPositions[p.Role].FromUnityVector() * -1 + Offset, p.Position, p.Velocity, p.MaxSpeed, SteeringBehavior.Deceleration.fast)));
 
 			switch (m_State)
 			{

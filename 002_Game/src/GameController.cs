@@ -1,7 +1,6 @@
 using HockeyModules.DataModel;
 using System;
 using System.Collections.Generic;
-using HockeyModules.Logger;
 using System.Linq;
 using Game.Physics;
 using Game.Gameplay.AI;

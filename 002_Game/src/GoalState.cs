@@ -25,9 +25,9 @@ namespace Game
 		{
 			// Only the scorer's team moves. Standing teammates combine evading and arriving at the
 			// scorer, so they crowd in without colliding.
-			m_Model.HockeyPlayers[m_Scorer.Team].Where(p => p.State != EPlayerState.Down).ToList().ForEach(p =>
+			m_Model.HockeyPlayers[m_Scorer.Team].Where(p => p.State != EPlayerState.Falling).ToList().ForEach(p =>
 				p.Push((m_Steering.Evade(p.Position, p.Velocity, m_Scorer.Position, m_Scorer.Velocity, 2, p.MaxSpeed)
-					+ m_Steering.Arrive(m_Scorer.Position * 1, p.Position, p.Velocity, p.MaxSpeed, SteeringBehavior.Deceleration.Fast))));
+					+ m_Steering.Arrive(m_Scorer.Position * 1, p.Position, p.Velocity, p.MaxSpeed, SteeringBehavior.Deceleration.fast))));
 		}
 			
 		public override void OnEnter()

@@ -142,7 +142,7 @@ namespace Game
             Selected.Boost(m_Input.IsButtonDown(EGamePadButton.LeftTrigger));
 
             // The auto-aim direction is fixed when charging begins, aimed at the opponent's net.
-            if (m_Input.IsButtonDown(EGamePadButton.A) && Selected.State == EPlayerState.Standing)
+            if (m_Input.IsButtonDown(EGamePadButton.A) && Selected.State == EPlayerState.Skating)
             {
                 SetAutoAimDir(Selected.Team == ETeam.Home ? m_Model.AwayNet : m_Model.HomeNet);
                 Selected.ChargeShot.StartCharging();
@@ -201,7 +201,7 @@ namespace Game
             Selected.SetMoveVector(movementVector * Selected.MaxSpeed);
             // The skating sound plays only for a standing skater in open play and a stick push
             // above 0.2.
-            if(Selected.State == EPlayerState.Standing && m_GameController.GameState != EGameState.FaceOff && m_GameController.GameState != EGameState.GameOver && movementVector.Magnitude > 0.2f)
+            if(Selected.State == EPlayerState.Skating && m_GameController.GameState != EGameState.Faceoff && m_GameController.GameState != EGameState.Gameover && movementVector.Magnitude > 0.2f)
             {
                 SoundEvents.Instance.AddEvent(ESoundEvent.Skate);
             }

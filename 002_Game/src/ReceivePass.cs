@@ -1,6 +1,6 @@
 using Game.Gameplay.AI;
 using Game.Physics;
-using Game.StateMachine;
+using static Game.StateMachine;
 using HockeyModules.DataModel;
 using UnityEngine;
 
@@ -33,11 +33,11 @@ internal class ReceivePass : State
 		{
 			m_AI.ChangeState(PlayerAIStateMachine.ECommand.ReturnHome);
 		}
-		else if (m_PassVector.Distance(m_Player.Position) < 1.0 && AIHelpers.CanShoot(m_Player) && m_Player.State == EPlayerState.STATE_NORMAL)
+		else if (m_PassVector.Distance(m_Player.Position) < 1.0 && AIHelpers.CanShoot(m_Player) && m_Player.State == EPlayerState.Skating)
 		{
 			m_AI.ChangeState(PlayerAIStateMachine.ECommand.OneTimer);
 		}
-		else if (AIHelpers.DistanceFromPuck(m_Player) < 4.0 && m_Player.State == EPlayerState.STATE_NORMAL)
+		else if (AIHelpers.DistanceFromPuck(m_Player) < 4.0 && m_Player.State == EPlayerState.Skating)
 		{
 			m_AI.ChangeState(PlayerAIStateMachine.ECommand.ChasePuck);
 		}

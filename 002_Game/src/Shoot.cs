@@ -1,6 +1,6 @@
 using Game.Gameplay.AI;
 using Game.Physics;
-using Game.StateMachine;
+using static Game.StateMachine;
 using HockeyModules.DataModel;
 using UnityEngine;
 
@@ -23,7 +23,7 @@ internal class Shoot : State
 	{
 		// If the player's state stops being a shot, the charge was interrupted and the skater goes
 		// back to its home position.
-		if (m_Player.State != EPlayerState.STATE_SHOT)
+		if (m_Player.State != EPlayerState.Shooting)
 		{
 			m_AI.ChangeState(PlayerAIStateMachine.ECommand.ReturnHome);
 		}
@@ -44,7 +44,7 @@ internal class Shoot : State
 	/// </summary>
 	public override void OnExit()
 	{
-		if (m_Player.State == EPlayerState.STATE_SHOT)
+		if (m_Player.State == EPlayerState.Shooting)
 		{
 			m_Player.CancelShot();
 		}

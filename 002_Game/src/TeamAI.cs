@@ -1,7 +1,6 @@
 using Game.Gameplay.AI;
 using Game.Physics;
 using HockeyModules.DataModel;
-using HockeyModules.Logger;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -33,7 +32,7 @@ namespace Game
 		private TimeSpan m_TimeBetweenPasses = TimeSpan.FromSeconds(1.0);
 
 		/// <summary>
-		/// Home and Away are used as +1 and -1 multipliers, mirroring the configured positions and
+		/// Home and Away are used as -1 and +1 multipliers, mirroring the configured positions and
 		/// the breakout line to the team's side of the rink.
 		/// </summary>
 		public TeamAI(GamePhysicsModel model, ETeam team, EGameDifficulty difficulty)

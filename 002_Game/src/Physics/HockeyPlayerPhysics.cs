@@ -1,7 +1,5 @@
 using System;
-using Game.AI;
 using HockeyModules.DataModel;
-using HockeyModules.Logger.Core;
 using UnityEngine;
 
 namespace Game.Physics

@@ -1,5 +1,4 @@
 using System;
-using Assets;
 using HockeyModules.DataModel;
 using UnityEngine;
 

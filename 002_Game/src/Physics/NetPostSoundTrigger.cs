@@ -1,3 +1,4 @@
+using HockeyModules.DataModel;
 using UnityEngine;
 
 namespace Game.Physics

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Assets;
 using HockeyModules.DataModel;
-using HockeyModules.Logger.Core;
 using UnityEngine;
 using Vector = HockeyModules.DataModel.Vector;
 

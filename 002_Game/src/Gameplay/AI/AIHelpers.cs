@@ -85,7 +85,7 @@ namespace Game.Gameplay.AI
                 double dist = Vector.Distance(player.Position, enemy.Position);
                 // Only enemies in the Normal state count as threats, so stunned or busy enemies
                 // are ignored.
-                if ( dist < k_ThreatRange && enemy.State == EPlayerState.Normal )
+                if ( dist < k_ThreatRange && enemy.State == EPlayerState.Skating )
                 {
                     return true;
                 }
@@ -208,7 +208,7 @@ namespace Game.Gameplay.AI
 
         public static void SetArrivePoint ( this HockeyPlayerPhysics player, Vector arrivalPoint )
         {
-            var newMoveVector = s_Steering.Arrive(arrivalPoint, player.Position, player.Velocity, player.MaxSpeed, SteeringBehavior.Deceleration.Fast)
+            var newMoveVector = s_Steering.Arrive(arrivalPoint, player.Position, player.Velocity, player.MaxSpeed, SteeringBehavior.Deceleration.fast)
                 + player.EvadeForce();
             player.SetMoveVector(newMoveVector);
         }

@@ -22,7 +22,7 @@ namespace Game.Gameplay.AI
             m_TeamAIs[ETeam.Away] = away;
         }
 
-        public void SendMessage ( ETeam team, EMessageType msgType, int playerId, object[] data )
+        public void SendMessage ( ETeam team, EMessageType msgType, int playerId, params object[] data )
         {
             // Throws for a team without a registered AI, for example None.
             m_TeamAIs[team].ReceiveMessage(msgType, playerId, data);

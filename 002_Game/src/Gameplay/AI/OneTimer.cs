@@ -21,7 +21,7 @@ namespace Game.Gameplay.AI
 
         public override void Execute ()
         {
-            if ( m_Player.State == EPlayerState.Baffled )
+            if ( m_Player.State == EPlayerState.Falling )
             {
                 m_AI.ChangeState(PlayerAIStateMachine.ECommand.ReturnHome);
             }
@@ -46,7 +46,7 @@ namespace Game.Gameplay.AI
         {
             // Cancels only a charge still in progress, so a shot that was already released is left
             // alone.
-            if ( m_Player.State == EPlayerState.ChargeShot )
+            if ( m_Player.State == EPlayerState.Shooting )
             {
                 m_Player.CancelShot();
             }

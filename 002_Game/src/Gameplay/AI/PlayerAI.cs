@@ -55,7 +55,7 @@ namespace Game.Gameplay.AI
             // The target is updated even when the player is already receiving, so a repeated pass
             // only moves the meeting point instead of restarting the state.
             m_ReceivePassState.SetPassVector(passPos + passVector);
-            if ( m_StateMachine.CurrentState is Game.Gameplay.AI.ReceivePass )
+            if ( m_StateMachine.CurrentState is global::ReceivePass )
             {
                 return;
             }
