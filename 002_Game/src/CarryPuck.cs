@@ -77,7 +77,7 @@ internal class CarryPuck : State
 
 	/// <summary>
 	/// Scans a grid with y from -12 to 12 and x across 10 to 25 units on the attacking side
-	/// (negative x for Home, positive for Away) in steps of 2, keeping the top-scoring spot.
+	/// (positive x for Home, negative for Away) in steps of 2, keeping the top-scoring spot.
 	/// </summary>
 	public Vector LookForDestination()
 	{
@@ -89,7 +89,7 @@ internal class CarryPuck : State
 		{
 			if (m_Player.Team == ETeam.Home)
 			{
-				for (int j = -25; j <= -10; j += 2)
+				for (int j = 25; j >= 10; j -= 2)
 				{
 					Vector vector2 = new Vector(j, i, 0.0);
 					float offensiveSpotScore = AIHelpers.GetOffensiveSpotScore(vector2, m_Player.Team);
@@ -101,7 +101,7 @@ internal class CarryPuck : State
 				}
 				continue;
 			}
-			for (int num2 = 25; num2 >= 10; num2 -= 2)
+			for (int num2 = -25; num2 <= -10; num2 += 2)
 			{
 				Vector vector3 = new Vector(num2, i, 0.0);
 				float offensiveSpotScore2 = AIHelpers.GetOffensiveSpotScore(vector3, m_Player.Team);
