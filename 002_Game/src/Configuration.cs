@@ -16,7 +16,10 @@ namespace Game
         public TimeSpan PeriodLength = TimeSpan.FromMinutes(2);
         public bool BroadcastServer = true;
         public bool ListServer = true;
-        public string MasterServerIP = "203.0.113.10";
+        /// <summary>
+        /// The setting HOCKEY_MASTER_SERVER_IP replaces the written address.
+        /// </summary>
+        public string MasterServerIP = System.Environment.GetEnvironmentVariable("HOCKEY_MASTER_SERVER_IP") ?? "203.0.113.10";
         public int MasterServerPort = 14343;
         public int GameServerPort = 14242;
         public string ServerName = "Test Server";

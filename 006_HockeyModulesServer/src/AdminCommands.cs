@@ -31,9 +31,9 @@ namespace HockeyModules.Server
             //Set up command map
             m_CommandMap = new Dictionary<EAdminCommand, System.Action<AdminCommandRequest, IConnection>>
             {
-                { EAdminCommand.AddAdmin, AddAdmin },        	
-                { EAdminCommand.KickPlayer, KickPlayer },        	
-                { EAdminCommand.BanPlayer, BanPlayer },        	
+                { EAdminCommand.SetAdmin, AddAdmin },        	
+                { EAdminCommand.Kick, KickPlayer },        	
+                { EAdminCommand.Ban, BanPlayer },        	
                 { EAdminCommand.ClearBan, ClearBan },        	
             };
 
@@ -49,7 +49,7 @@ namespace HockeyModules.Server
             var cmd = (AdminCommandRequest)dto.Data;
             try
             {
-                if (cmd.RequestType == EAdminCommand.AddAdmin)
+                if (cmd.RequestType == EAdminCommand.SetAdmin)
                 {
                     AddAdmin(cmd, dto.Sender);
 

@@ -141,6 +141,12 @@ namespace HockeyModules.Server
 			};
 		}
 
+        public static GoalDto ToDto(this Goal goal)
+        {
+            return new GoalDto(goal.Scorer, goal.Assist1, goal.Assist2, goal.Team, goal.Period, (int)goal.TimeLeft.TotalSeconds,
+                goal.PlayerScorer, goal.PlayerAssist1, goal.PlayerAssist2);
+        }
+
         public static GameModelDto ToDto(this GameModel model)
         {
             // Flattens each team's player list; allPlayers is lazy, so Count() runs the query a

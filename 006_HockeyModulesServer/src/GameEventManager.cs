@@ -29,7 +29,7 @@ namespace HockeyModules.Server
         void SendGoalEvent(Goal goal)
         {
             var dto = goal.ToDto();
-            var packet = new Packet(EPacketType.Goal, dto);
+            var packet = new Packet(EPacketType.GoalEvent, dto);
             m_Server.SendAll(packet.Serialize(), null, EDeliveryMethod.ReliableOrdered, 4);
             Logger.Trace("Goal Event: Scored by {0}, Assists: {1}, {2}", dto.Scorer, dto.Assist1, dto.Assist2);
         }
@@ -37,14 +37,14 @@ namespace HockeyModules.Server
         void SendHitEvent(Hit hit)
         {
             var dto = hit.ToDto();
-            var packet = new Packet(EPacketType.Hit, dto);
+            var packet = new Packet(EPacketType.HitEvent, dto);
             m_Server.SendAll(packet.Serialize(), null, EDeliveryMethod.ReliableOrdered, 4);
         }
 
         void SendResetEvent()
         {
             var dto = new ResetDto();
-            var packet = new Packet(EPacketType.Reset, dto);
+            var packet = new Packet(EPacketType.ResetEvent, dto);
             m_Server.SendAll(packet.Serialize(), null, EDeliveryMethod.ReliableOrdered, 4);
         }
 
@@ -52,7 +52,7 @@ namespace HockeyModules.Server
         {
             // Faceoff carries no data, so a default struct is sent.
             var dto = default(FaceoffDto);
-            var packet = new Packet(EPacketType.Faceoff, dto);
+            var packet = new Packet(EPacketType.FaceoffEvent, dto);
             m_Server.SendAll(packet.Serialize(), null, EDeliveryMethod.ReliableOrdered, 4);
         }
     }

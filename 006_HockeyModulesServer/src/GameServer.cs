@@ -143,9 +143,9 @@ namespace HockeyModules.Server
             // Sound events are cleared right after being packed, so each event goes out in one
             // state packet only.
             m_SoundEvents.Reset();
-            var packet = new Packet(EPacketType.GameState, dto);
+            var packet = new Packet(EPacketType.HockeyPlayerState, dto);
             // State is unreliable, since a newer snapshot replaces any lost one.
-            m_Server.SendAll(packet.Serialize(), null, EDeliveryMethod.UnreliableOrdered, 4);
+            m_Server.SendAll(packet.Serialize(), null, EDeliveryMethod.UnreliableSequenced, 4);
         }
 
         void Disconnect(IMessage message)

@@ -68,6 +68,9 @@ namespace HockeyModules.Server
                 case EGamePadButton.Select:
                     down = m_LastInput.Select;
                     break;
+                case EGamePadButton.LeftTrigger:
+                    down = m_LastInput.LTrigger;
+                    break;
             }
 
             return down;

@@ -46,15 +46,15 @@ namespace HockeyModules.Server
             }
             else if (dto.Data is JoinGameRequest)
             {
-                JoinGame(dto.Sender, dto.Data as JoinGameRequest);
+                JoinGame(dto.Sender, (JoinGameRequest)dto.Data);
             }
             else if (dto.Data is LeaveGameRequest)
             {
-                LeaveGame(dto.Sender, dto.Data as LeaveGameRequest);
+                LeaveGame(dto.Sender, (LeaveGameRequest)dto.Data);
             }
             else if (dto.Data is InputDtoCollection)
             {
-                UpdateInputs(dto.Data as InputDtoCollection, dto.Sender.Id);
+                UpdateInputs((InputDtoCollection)dto.Data, dto.Sender.Id);
             }
             else if (dto.Data is InitRequest)
             {
@@ -256,7 +256,7 @@ namespace HockeyModules.Server
             {
                 // Players[response.PlayerId] depends on the room having just added this player, so
                 // this lookup is only made when Success is true.
-                packet = new Packet(EPacketType.ServerPlayerJoinedRoom, m_Room.Players[response.PlayerId].ToDto());
+                packet = new Packet(EPacketType.PlayerJoinedRoom, m_Room.Players[response.PlayerId].ToDto());
                 // `to` is passed as the connection to skip, so the joiner is not told about itself
                 // twice.
                 m_Server.SendAll(packet.Serialize(), to, EDeliveryMethod.ReliableOrdered, 5);
@@ -271,7 +271,7 @@ namespace HockeyModules.Server
             // Send all other players the player joined game info
             if (response.Success)
             {
-                packet = new Packet(EPacketType.ServerPlayerJoinedGame, new PlayerJoinedGameDto()
+                packet = new Packet(EPacketType.PlayerJoinedGame, new PlayerJoinedGameDto()
                 {
                     PlayerId = response.PlayerId,
                     Team = response.Team,
@@ -295,7 +295,7 @@ namespace HockeyModules.Server
                     PlayerId = response.PlayerId,
                 };
 
-                packet = new Packet(EPacketType.ServerPlayerLeftGame, dto);
+                packet = new Packet(EPacketType.PlayerLeftGame, dto);
 
                 m_Server.SendAll(packet.Serialize(), to, EDeliveryMethod.ReliableOrdered, 5);
             }
@@ -308,7 +308,7 @@ namespace HockeyModules.Server
                 PlayerId = id
             };
 
-            var packet = new Packet(EPacketType.ServerPlayerLeftRoom, dto);
+            var packet = new Packet(EPacketType.PlayerLeftRoom, dto);
 
             // Passing null skips no one, so every client is told, including any still open on the
             // leaving connection.
@@ -342,8 +342,8 @@ namespace HockeyModules.Server
 
             Packet packet = new Packet(EPacketType.InitResponse, initResponse);
 
-            // No channel argument is given here, unlike the other sends.
-            m_Server.Send(connection, packet.Serialize(), EDeliveryMethod.ReliableOrdered);
+            // Channel 5 keeps the snapshot in order with the join and leave notices.
+            m_Server.Send(connection, packet.Serialize(), EDeliveryMethod.ReliableOrdered, 5);
 
             Logger.Trace("Sending init response");
         }
