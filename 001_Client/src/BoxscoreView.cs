@@ -19,7 +19,7 @@ public class BoxscoreView : MonoBehaviour
     {
         // Period indexes the tally arrays directly, so it must be within the length of the chosen
         // team's array.
-        Text panel = team == ETeam.HOME ? HomePeriodTally[period] : AwayPeriodTally[period];
+        Text panel = team == ETeam.Home ? HomePeriodTally[period] : AwayPeriodTally[period];
         panel.text = goals.ToString();
     }
 
@@ -43,11 +43,11 @@ public class BoxscoreView : MonoBehaviour
 
         // Points are goals plus assists, e.g. 2 goals and 1 assist rank as 3; ties keep their
         // input order.
-        var homeStatLines = statLineData.Where(stat => stat.Team == ETeam.HOME)
+        var homeStatLines = statLineData.Where(stat => stat.Team == ETeam.Home)
                                         .OrderByDescending(stat => stat.Assists + stat.Goals)
                                         .Take(HomeStatLines.Count);
 
-        var awayStatLines = statLineData.Where(stat => stat.Team == ETeam.AWAY)
+        var awayStatLines = statLineData.Where(stat => stat.Team == ETeam.Away)
                                         .OrderByDescending(stat => stat.Assists + stat.Goals)
                                         .Take(AwayStatLines.Count);
 

@@ -44,7 +44,7 @@ public class EndOfGameView : MonoBehaviour
             // opens the view once.
             if (!m_triggered)
             {
-                if (ClientApi.Cache.GameState.GameState == EGameState.EndOfGame)
+                if (ClientApi.Cache.GameState.GameState == EGameState.Gameover)
                 {
                     m_triggered = true;
                     m_LockStart = DateTime.UtcNow;
@@ -52,7 +52,7 @@ public class EndOfGameView : MonoBehaviour
             }
             else
             {
-                if (ClientApi.Cache.GameState.GameState != EGameState.EndOfGame)
+                if (ClientApi.Cache.GameState.GameState != EGameState.Gameover)
                 {
                     m_triggered = false;
                 }
@@ -132,19 +132,19 @@ public class EndOfGameView : MonoBehaviour
             bool isHomeWinner = homeScore > awayScore;
             // The winner's score is written first, e.g. home 2, away 4 shows "4 - 2".
             Score.text = isHomeWinner ? string.Format("{0} - {1}", homeScore, awayScore) : string.Format("{0} - {1}", awayScore, homeScore);
-            ETeam winner = isHomeWinner ? ETeam.HOME : ETeam.AWAY;
+            ETeam winner = isHomeWinner ? ETeam.Home : ETeam.Away;
             Winner.text = ClientApi.Cache.Teams[winner].Name + " win!";
-            Color homeColor = ClientApi.Cache.Teams[ETeam.HOME].PrimaryColor.ToUnityColor();
-            Color homeColor2 = ClientApi.Cache.Teams[ETeam.HOME].SecondaryColor.ToUnityColor();
-            Color awayColor = ClientApi.Cache.Teams[ETeam.AWAY].PrimaryColor.ToUnityColor();
-            Color awayColor2 = ClientApi.Cache.Teams[ETeam.AWAY].SecondaryColor.ToUnityColor();
-            homeTeamName.text = ClientApi.Cache.Teams[ETeam.HOME].Name;
-            awayTeamName.text = ClientApi.Cache.Teams[ETeam.AWAY].Name;
+            Color homeColor = ClientApi.Cache.Teams[ETeam.Home].PrimaryColor.ToUnityColor();
+            Color homeColor2 = ClientApi.Cache.Teams[ETeam.Home].SecondaryColor.ToUnityColor();
+            Color awayColor = ClientApi.Cache.Teams[ETeam.Away].PrimaryColor.ToUnityColor();
+            Color awayColor2 = ClientApi.Cache.Teams[ETeam.Away].SecondaryColor.ToUnityColor();
+            homeTeamName.text = ClientApi.Cache.Teams[ETeam.Home].Name;
+            awayTeamName.text = ClientApi.Cache.Teams[ETeam.Away].Name;
             // Name text turns black on light team colors and white otherwise so it stays readable.
             homeTeamName.color = Utils.IsLightColor(homeColor) ? Color.black : Color.white;
             awayTeamName.color = Utils.IsLightColor(awayColor) ? Color.black : Color.white;
-            homeStatsTitle.text = ClientApi.Cache.Teams[ETeam.HOME].Name;
-            awayStatsTitle.text = ClientApi.Cache.Teams[ETeam.AWAY].Name;
+            homeStatsTitle.text = ClientApi.Cache.Teams[ETeam.Home].Name;
+            awayStatsTitle.text = ClientApi.Cache.Teams[ETeam.Away].Name;
             homeStatsTitle.color = Utils.IsLightColor(homeColor) ? Color.black : Color.white;
             awayStatsTitle.color = Utils.IsLightColor(awayColor) ? Color.black : Color.white;
             HomeTeamPrimaryColors.ForEach(x => x.color = homeColor);

@@ -16,11 +16,11 @@ public class GameView
 
     public GameView(Dictionary<int, HockeyPlayerView> home, Dictionary<int, HockeyPlayerView> away, PuckView puck, GoalieView homeGoalie, GoalieView awayGoalie, NetView homeNet, NetView awayNet)
     {
-        HockeyPlayers[ETeam.HOME] = home;
-        HockeyPlayers[ETeam.AWAY] = away;
+        HockeyPlayers[ETeam.Home] = home;
+        HockeyPlayers[ETeam.Away] = away;
         Puck = puck;
-        m_Goalies[ETeam.HOME] = homeGoalie;
-        m_Goalies[ETeam.AWAY] = awayGoalie;
+        m_Goalies[ETeam.Home] = homeGoalie;
+        m_Goalies[ETeam.Away] = awayGoalie;
         m_HomeNet = homeNet;
         m_AwayNet = awayNet;
     }
@@ -60,10 +60,10 @@ public class GameView
         }
 
         // Goalie
-        m_Goalies[ETeam.HOME].transform.position = Vector3.Lerp(from.HomeGoalie.Position.ToUnityVector3(), to.HomeGoalie.Position.ToUnityVector3(), interpolationPercentage);
-        m_Goalies[ETeam.AWAY].transform.position = Vector3.Lerp(from.AwayGoalie.Position.ToUnityVector3(), to.AwayGoalie.Position.ToUnityVector3(), interpolationPercentage);
-        m_Goalies[ETeam.HOME].SetViewData(to.HomeGoalie);
-        m_Goalies[ETeam.AWAY].SetViewData(to.AwayGoalie);
+        m_Goalies[ETeam.Home].transform.position = Vector3.Lerp(from.HomeGoalie.Position.ToUnityVector3(), to.HomeGoalie.Position.ToUnityVector3(), interpolationPercentage);
+        m_Goalies[ETeam.Away].transform.position = Vector3.Lerp(from.AwayGoalie.Position.ToUnityVector3(), to.AwayGoalie.Position.ToUnityVector3(), interpolationPercentage);
+        m_Goalies[ETeam.Home].SetViewData(to.HomeGoalie);
+        m_Goalies[ETeam.Away].SetViewData(to.AwayGoalie);
     }
 
     public void Destroy()
@@ -76,8 +76,8 @@ public class GameView
         Object.Destroy(Puck.gameObject);
         Object.Destroy(m_HomeNet);
         Object.Destroy(m_AwayNet);
-        Object.Destroy(m_Goalies[ETeam.HOME].gameObject);
-        Object.Destroy(m_Goalies[ETeam.AWAY].gameObject);
+        Object.Destroy(m_Goalies[ETeam.Home].gameObject);
+        Object.Destroy(m_Goalies[ETeam.Away].gameObject);
     }
 
 

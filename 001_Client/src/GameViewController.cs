@@ -74,7 +74,7 @@ public class GameViewController : MonoBehaviour
         {
             // The camera stays on the scorer until play restarts with warmup or a faceoff, then it
             // returns to the puck.
-            if (state.GameState == EGameState.WARMUP || state.GameState == EGameState.FACEOFF)
+            if (state.GameState == EGameState.Warmup || state.GameState == EGameState.Faceoff)
             {
                 m_GoalSequence = false;
                 m_Camera.Target = m_View.Puck.transform;
@@ -98,7 +98,7 @@ public class GameViewController : MonoBehaviour
         var hitter = m_View.HockeyPlayers.SelectMany(x => x.Value).Single(x => x.Value.Number == hitEvent.Hitter.Number).Value;
         hitter.Check(hitEvent.Result);
 
-        if (hitEvent.Result == EHitResult.HIT)
+        if (hitEvent.Result == EHitResult.Hit)
         {
             var victim = m_View.HockeyPlayers.SelectMany(x => x.Value).Single(x => x.Value.Number == hitEvent.Victim.Number).Value;
             victim.ColorSwap.StartHitEffect();
@@ -117,14 +117,14 @@ public class GameViewController : MonoBehaviour
             {
                 // A controller id of -1 means no controller. The check sound and the hitter's
                 // rumble play only when the hitter has one.
-                if (hitEvent.Result == EHitResult.CHECK)
+                if (hitEvent.Result == EHitResult.Missed)
                 {
-                    SoundFXManager.instance.PlaySounds(new[] { ESoundEvent.CHECK });
+                    SoundFXManager.instance.PlaySounds(new[] { ESoundEvent.Check });
                 }
 
-                if (hitEvent.Result == EHitResult.HIT)
+                if (hitEvent.Result == EHitResult.Hit)
                 {
-                    Player player = ReInput.players.GetPlayer(controllerId);
+                    Rewired.Player player = ReInput.players.GetPlayer(controllerId);
 
                     foreach (Joystick joystick in player.controllers.Joysticks)
                     {
@@ -149,7 +149,7 @@ public class GameViewController : MonoBehaviour
             }
 
             // figure out if the hit was a legit hit, if so introduce another rumble effect for the victim of the hit
-            if (hitEvent.Result == EHitResult.HIT)
+            if (hitEvent.Result == EHitResult.Hit)
             {
                 // The victim gets the same rumble on its own controller, whether or not the hitter
                 // has one.
@@ -159,7 +159,7 @@ public class GameViewController : MonoBehaviour
                 // see if we have a controller associated with this hit and that the player has one too
                 if (controllerId != -1)
                 {
-                    Player player = ReInput.players.GetPlayer(controllerId);
+                    Rewired.Player player = ReInput.players.GetPlayer(controllerId);
 
                     foreach (Joystick joystick in player.controllers.Joysticks)
                     {

@@ -119,8 +119,8 @@ public class HockeyPlayerView : MonoBehaviour {
         }
         m_Animator.SetInteger("facing", (int)m_Facing);
         m_Animator.SetBool("shooting", State == EPlayerState.Shooting);
-        m_Animator.SetBool("fallen", State == EPlayerState.Fall);
-        m_Animator.SetBool("celebrate", ClientApi.Cache.GameState.GameState == EGameState.Celebration && IsLastScorer());
+        m_Animator.SetBool("fallen", State == EPlayerState.Falling);
+        m_Animator.SetBool("celebrate", ClientApi.Cache.GameState.GameState == EGameState.Goal && IsLastScorer());
     }
 
     bool IsLastScorer() {
@@ -150,7 +150,7 @@ public class HockeyPlayerView : MonoBehaviour {
         PuckArrow.SetActive(model.HasPuck);
 
         // A fallen skater always shows empty stamina; otherwise 0..100 maps to 0..1.
-        var stamina = State == EPlayerState.Fall ? 0 : model.Stamina / 100f;
+        var stamina = State == EPlayerState.Falling ? 0 : model.Stamina / 100f;
 
         m_StaminView.SetStamina(stamina);
 

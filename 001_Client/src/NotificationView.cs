@@ -1,5 +1,6 @@
 using HockeyModules.ClientApi;
 using HockeyModules.ClientApi.CacheObjects;
+using HockeyModules.DataModel;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
@@ -33,7 +34,7 @@ public class NotificationView : MonoBehaviour
     private void NotifyPlayerPlayerJoinedGame(Player p)
     {
         // Assumes the player's team is a key in the cached teams.
-        Notify(p.Name + " has joined " + ClientApi.Cache.Teams[p.Team].Name);
+        Notify(p.Name + " has joined " + ClientApi.Cache.Teams[(ETeam)p.Team].Name);
     }
 
     private void NotifyPlayerPlayerLeft(Player p)

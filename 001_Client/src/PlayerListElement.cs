@@ -26,8 +26,8 @@ public class PlayerListElement : MonoBehaviour
     {
         // Arrows point the ways a player can still move: home shows only right, away only left,
         // neutral both.
-        LeftArrow.SetActive(team != EPlayerTeam.HOME);
-        RightArrow.SetActive(team != EPlayerTeam.AWAY);
+        LeftArrow.SetActive(team != EPlayerTeam.Home);
+        RightArrow.SetActive(team != EPlayerTeam.Away);
     }
 
     public void SetColor(Color color)

@@ -48,17 +48,17 @@ public class PlayerListView : MenuScreen
             elementData.SetTeam(team);
             switch (team)
             {
-                case EPlayerTeam.HOME:
+                case EPlayerTeam.Home:
                     // SetParent without the worldPositionStays argument keeps world position by
                     // default, unlike the spawn call.
                     elementData.transform.SetParent(HomeRoot);
                     elementData.SetColor(ViewSettings.Instance.GetPlayerColor(colorId));
                     break;
-                case EPlayerTeam.NEUTRAL:
+                case EPlayerTeam.Spectator:
                     elementData.transform.SetParent(PlayerListRoot);
                     elementData.SetColor(NeutralColor);
                     break;
-                case EPlayerTeam.AWAY:
+                case EPlayerTeam.Away:
                     elementData.transform.SetParent(AwayRoot);
                     elementData.SetColor(ViewSettings.Instance.GetPlayerColor(colorId));
                     break;

@@ -13,12 +13,12 @@ namespace Client
         /// </summary>
         static Dictionary<EGamePadButton, string> m_ActionMap = new Dictionary<EGamePadButton, string>
     {
-        {EGamePadButton.Pass, "Pass"},
-        {EGamePadButton.Hit, "Hit"},
-        {EGamePadButton.Shoot, "Shoot"},
-        {EGamePadButton.Turbo, "Turbo"},
+        {EGamePadButton.A, "Pass"},
+        {EGamePadButton.B, "Hit"},
+        {EGamePadButton.X, "Shoot"},
+        {EGamePadButton.LeftTrigger, "Turbo"},
         {EGamePadButton.Start, "Start"},
-        {EGamePadButton.Back, "Back"},
+        {EGamePadButton.Select, "Back"},
         {EGamePadButton.DDown, "DDown"},
         {EGamePadButton.DUp, "DUp"},
         {EGamePadButton.DLeft, "DLeft"},

@@ -3,6 +3,7 @@ using UnityEngine;
 using System.Net;
 using Lidgren.Network;
 using Client;
+using HockeyModules.Networking.Lidgren;
 
 namespace Client
 {
@@ -12,7 +13,10 @@ namespace Client
     /// </summary>
     internal class MasterServerClient
     {
-        public static string MasterServerIP = "203.0.113.10";
+        /// <summary>
+        /// The setting HOCKEY_MASTER_SERVER_IP replaces the written address.
+        /// </summary>
+        public static string MasterServerIP = System.Environment.GetEnvironmentVariable("HOCKEY_MASTER_SERVER_IP") ?? "203.0.113.10";
         public static int MasterServerPort = 14343;
 
         /// <summary>
@@ -56,7 +60,7 @@ namespace Client
             var msg = s_Client.CreateMessage();
             // The request is a single protocol byte. Replies arrive later through Update, one
             // message per host.
-            msg.Write((byte)MasterServerProtocol.GetHosts); // write packet to client discovery
+            msg.Write((byte)MasterServerMessageType.RequestHostList); // write packet to client discovery
             s_Client.SendUnconnectedMessage(msg, MasterServerAddress);
         }
 

@@ -15,7 +15,7 @@ namespace Client
         public static string ServerName = !string.IsNullOrEmpty(Username) ? Username + "'s Hockey Server" : "Hockey Server";
         public static bool IsAdmin = false;
         public static bool AIEnabled = true;
-        public static EGameDifficulty Difficulty = EGameDifficulty.Beginner;
+        public static EGameDifficulty Difficulty = EGameDifficulty.Easy;
 
         /// <summary>
         /// All three flags start off, which matches Private until SetGameVisibility is called.

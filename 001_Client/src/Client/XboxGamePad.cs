@@ -4,7 +4,6 @@ using HockeyModules.DataModel;
 
 namespace Client
 {
-    using Utilities;
     public class XboxGamePad : IGamePad
     {
         private Rewired.Player m_Player;
@@ -19,9 +18,9 @@ namespace Client
             {EGamePadButton.A, "Pass" },
             {EGamePadButton.B, "Hit" },
             {EGamePadButton.X, "Shoot" },
-            {EGamePadButton.Y, "Turbo" },
+            {EGamePadButton.LeftTrigger, "Turbo" },
             {EGamePadButton.Start, "Start" },
-            {EGamePadButton.Back, "Back" },
+            {EGamePadButton.Select, "Back" },
             {EGamePadButton.DDown, "DDown" },
             {EGamePadButton.DUp, "DUp" },
             {EGamePadButton.DLeft, "DLeft" },

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using HockeyModules.DataModel;
 using System.IO;
-using SQLite4Unity3d;
+using SQLite;
 
 namespace LeagueDb
 {
@@ -368,8 +368,8 @@ namespace LeagueDb
             }
             return new Dictionary<ETeam, int>()
             {
-                {ETeam.HomeTeam, team1Score },
-                {ETeam.AwayTeam, team2Score }
+                {ETeam.Home, team1Score },
+                {ETeam.Away, team2Score }
             };
         }
 

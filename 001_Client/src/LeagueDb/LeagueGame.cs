@@ -1,5 +1,5 @@
 using HockeyModules.DataModel;
-using SQLite4Unity3d;
+using SQLite;
 using UnityEngine;
 
 namespace LeagueDb
