@@ -69,12 +69,11 @@ public class BoxscoreController : MonoBehaviour
 		{
 			if (hit.Victim == null)
 				continue;
-			// The counts are swapped: a Home hitter adds to awayHits, and hits with no victim are
-			// skipped.
+			// Each hit counts for the hitter's team; hits with no victim are skipped.
 			if (hit.Hitter.Team == ETeam.Home)
-				awayHits++;
-			if (hit.Hitter.Team == ETeam.Away)
 				homeHits++;
+			if (hit.Hitter.Team == ETeam.Away)
+				awayHits++;
 		}
 		m_View.SetHits(homeHits, awayHits);
 	}

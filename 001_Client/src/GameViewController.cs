@@ -51,7 +51,7 @@ public class GameViewController : MonoBehaviour
             {
                 // Fraction of a 60 ms step since the last state arrived: 30 ms gives 0.5. Lerp
                 // clamps to 0..1, so after 60 ms objects rest on the newest state.
-                float interpolation = ((float)(DateTime.UtcNow - m_LastUpdate).Milliseconds) / 60;
+                float interpolation = ((float)(DateTime.UtcNow - m_LastUpdate).TotalMilliseconds) / 60;
                 m_View.Update(m_StateBuffer[0], m_StateBuffer[1], interpolation);
             }
         }

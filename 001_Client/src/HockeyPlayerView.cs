@@ -75,7 +75,7 @@ public class HockeyPlayerView : MonoBehaviour {
     string GetName(Player player, bool hasPuck) {
         if (player != null || hasPuck) {
             if (!ClientApi.Cache.AIEnabled) {
-                return player.Name;
+                return player != null ? player.Name : string.Empty;
             } else {
                 var parts = Name.Split(' ');
                 return parts[0][0] + ". " + parts[1];
@@ -124,7 +124,7 @@ public class HockeyPlayerView : MonoBehaviour {
     }
 
     bool IsLastScorer() {
-        var scorer = ClientApi.Cache.Goals.Last();
+        var scorer = ClientApi.Cache.Goals.LastOrDefault();
         return scorer != null && scorer.Scorer.Team == Team;
     }
 

@@ -62,9 +62,9 @@ public class JumbotronView : MonoBehaviour
         }
         else
         {
-            // With no scorer the assists string takes the scorer slot and the assists text is left
-            // unchanged.
+            // With no scorer the assists string takes the scorer slot and the assists slot is empty.
             GoalScorer.text = assists;
+            Assists.text = string.Empty;
             GoalRoot.SetActive(true);
             return;
         }
@@ -104,7 +104,6 @@ public class JumbotronView : MonoBehaviour
     {
         for (int i = CountdownSequenceStart; i >= 0; i--)
         {
-            Beep.Play();
             // One beep per whole second down to zero; the wait also ends if the clock jumps back
             // above the start, e.g. on a reset.
             yield return new WaitUntil(() => m_TimeLeft.TotalSeconds <= i || m_TimeLeft.TotalSeconds > CountdownSequenceStart);
@@ -113,6 +112,7 @@ public class JumbotronView : MonoBehaviour
             {
                 break;
             }
+            Beep.Play();
         }
 
         m_CountdownSequenceStarted = false;

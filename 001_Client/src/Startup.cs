@@ -17,6 +17,7 @@ public class Startup : MonoBehaviour {
 		}
 
 		Client.ServerSettings.Username = playerName;
+		Client.ServerSettings.ServerName = playerName + "'s Hockey Server";
 
 		// Args[1] is taken as a server ID and must parse as a long, or Start throws before any
 		// scene loads.

@@ -115,11 +115,11 @@ public class TeamSelectController : MonoBehaviour
 					}
 					else if (PressedRight(p))
 					{
-						// Unlike the left branch this does not set InputLocked, so a repeat press
-						// before the reply can send another join.
 						if (player.Team == EPlayerTeam.Spectator)
 						{
-							ClientApi.JoinGame(gameId, GetGamePad(id), HockeyModules.DataModel.ETeam.Home, () => OnChangeTeamSuccess(gameId, EPlayerTeam.Home), () => OnChangeTeamFail(gameId), false);
+							player.InputLocked = true;
+							var gamePad = GetGamePad(id);
+							ClientApi.JoinGame(gameId, gamePad, HockeyModules.DataModel.ETeam.Home, () => OnChangeTeamSuccess(gameId, EPlayerTeam.Home), () => OnChangeTeamFail(gameId), gamePad is KeyboardGamePad);
 							return;
 						}
 						else if (player.Team == EPlayerTeam.Away)

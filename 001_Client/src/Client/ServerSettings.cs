@@ -9,8 +9,7 @@ namespace Client
         public static string Username;
         public static string Password;
         /// <summary>
-        /// Static initializers run once in textual order while Username is still null, so this
-        /// stays "Hockey Server" even after Username is set.
+        /// Username is still null here; Startup names the server after the player once it is set.
         /// </summary>
         public static string ServerName = !string.IsNullOrEmpty(Username) ? Username + "'s Hockey Server" : "Hockey Server";
         public static bool IsAdmin = false;
