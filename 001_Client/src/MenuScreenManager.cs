@@ -15,7 +15,8 @@ public class MenuScreenManager : MonoBehaviour
     public static int StartingScreenIndex = (int)EMenu.MainMenu;
 
     /// <summary>
-    /// By index: EMenu.MainMenu is 0; in the front end the league screen is 7.
+    /// Children of this object, by index: EMenu.MainMenu is 0; in the front end the league screen
+    /// is 7. They start hidden.
     /// </summary>
     public MenuScreen[] Screens;
 
