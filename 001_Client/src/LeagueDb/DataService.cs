@@ -75,11 +75,11 @@ namespace LeagueDb
             // previous league's rows.
             CreateDB();
 
-            // Rounds above numGames are counted as playoffs: with 10 regular-season weeks and a
-            // highest RoundId of 13, the league stores 3 playoff rounds. Max throws on an empty
-            // schedule.
+            // Rounds from numGames on are playoffs: with 10 regular-season weeks and a highest
+            // RoundId of 12, the league stores 3 playoff rounds (10, 11, 12). Max throws on an
+            // empty schedule.
             var numRounds = schedule.Max(x => x.RoundId);
-            _connection.Insert(new League() { Team = teamName, NumWeeksInRegularSeason = numGames, NumRoundsInPlayoffs = numRounds - numGames});
+            _connection.Insert(new League() { Team = teamName, NumWeeksInRegularSeason = numGames, NumRoundsInPlayoffs = numRounds - numGames + 1});
 
             InsertTeams(teams);
 
@@ -221,8 +221,8 @@ namespace LeagueDb
         /// <returns></returns>
         public int GetNumLosses(string teamName)
         {
-            // An unplayed game has a null Winner, which differs from teamName, so scheduled games
-            // also count as losses here; GetGamesPlayed adds the Winner != null test.
+            // An unplayed game has a null Winner; in SQL a comparison with null is not true, so
+            // scheduled games count as no loss (counted in memory they would).
             return _connection.Table<LeagueGame>().Count(x => (x.HomeTeamName == teamName || x.AwayTeamName == teamName) && x.Winner != teamName);
         }
 
