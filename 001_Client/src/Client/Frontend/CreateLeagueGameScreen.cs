@@ -152,8 +152,10 @@ namespace Client.Frontend
 
         private void DoSimulate()
         {
-            // Simulates the game, then returns to the previous screen.
+            // Simulates the game, closes the dialog as every other button does, then returns to
+            // the previous screen.
             LeagueSaveData.SimulateGame(LeagueScreen.NextGame);
+            PopupManager.Instance.Hide();
             MenuScreenManager.Instance.Back();
         }
     }
