@@ -144,7 +144,8 @@ namespace UnityEngine
 
         /// <summary>
         /// Copies what the engine would serialize: the engine's own state, and a script's public
-        /// and [SerializeField] fields. References into the copied hierarchy point at the copies.
+        /// and [SerializeField] fields. References into the copied hierarchy point at the copies,
+        /// persistent event listeners too.
         /// </summary>
         private static void CopyFields(Object from, Object to, Dictionary<Object, Object> map)
         {
@@ -167,6 +168,8 @@ namespace UnityEngine
             Object mapped;
             if (value is Object && map.TryGetValue((Object)value, out mapped))
                 return mapped;
+            if (value is Events.UnityEventBase)
+                return ((Events.UnityEventBase)value).Copy(x => Remap(x, map));
             var list = value as IList;
             if (list == null)
                 return value;

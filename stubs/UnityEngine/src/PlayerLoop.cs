@@ -166,7 +166,8 @@ namespace UnityEngine
 
         internal static void ActiveChanged(GameObject root, bool active)
         {
-            foreach (var go in Hierarchy(root).Where(x => x.activeInHierarchy == active))
+            // Taken first: an object that a callback here switches on has had its own call.
+            foreach (var go in Hierarchy(root).Where(x => x.activeInHierarchy == active).ToArray())
             {
                 foreach (var mb in go.m_Components.OfType<MonoBehaviour>().ToArray())
                 {

@@ -1,28 +1,76 @@
 // Stand-in for the Unity engine's UI: UnityEngine.Events (UnityEvent), UnityEngine.EventSystems
 // (the EventSystem and its selection) and UnityEngine.UI (Text, Image, Slider, Toggle, Dropdown,
-// InputField). Nothing is drawn or clicked: each control holds its values, and setting a value
-// raises the control's onValueChanged as in the engine. Listeners are not copied by Instantiate.
+// InputField, Button). Nothing is drawn or clicked: each control holds its values, and setting a
+// value raises the control's onValueChanged as in the engine.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.Events
 {
+    public delegate void UnityAction();
+
     public delegate void UnityAction<T0>(T0 arg0);
 
-    public class UnityEvent<T0>
+    /// <summary>
+    /// Persistent listeners stand for the calls a scene or prefab stores: Instantiate gives the
+    /// copy's event them, pointed at the copied objects. Those added with AddListener stay behind.
+    /// </summary>
+    public abstract class UnityEventBase
     {
-        private readonly List<UnityAction<T0>> m_Listeners = new List<UnityAction<T0>>();
+        private readonly List<Delegate> m_Persistent = new List<Delegate>();
+        private readonly List<Delegate> m_Listeners = new List<Delegate>();
 
-        public void AddListener(UnityAction<T0> call) { m_Listeners.Add(call); }
+        protected void Add(Delegate call, bool persistent) { (persistent ? m_Persistent : m_Listeners).Add(call); }
 
-        public void RemoveListener(UnityAction<T0> call) { m_Listeners.Remove(call); }
+        protected void Remove(Delegate call) { m_Listeners.Remove(call); }
+
+        protected Delegate[] Calls { get { return m_Persistent.Concat(m_Listeners).ToArray(); } }
+
+        internal UnityEventBase Copy(Func<object, object> remap)
+        {
+            var copy = (UnityEventBase)Activator.CreateInstance(GetType(), true);
+            foreach (var call in m_Persistent)
+                copy.m_Persistent.Add(Delegate.CreateDelegate(call.GetType(), remap(call.Target), call.Method));
+            return copy;
+        }
+    }
+
+    public class UnityEvent : UnityEventBase
+    {
+        public void AddListener(UnityAction call) { Add(call, false); }
+
+        /// <summary>
+        /// For the host: a call the scene or prefab stores.
+        /// </summary>
+        public void AddPersistentListener(UnityAction call) { Add(call, true); }
+
+        public void RemoveListener(UnityAction call) { Remove(call); }
+
+        public void Invoke()
+        {
+            foreach (UnityAction call in Calls)
+                call();
+        }
+    }
+
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0> call) { Add(call, false); }
+
+        /// <summary>
+        /// For the host: a call the scene or prefab stores, given the event's value.
+        /// </summary>
+        public void AddPersistentListener(UnityAction<T0> call) { Add(call, true); }
+
+        public void RemoveListener(UnityAction<T0> call) { Remove(call); }
 
         public void Invoke(T0 arg0)
         {
-            foreach (var listener in m_Listeners.ToArray())
-                listener(arg0);
+            foreach (UnityAction<T0> call in Calls)
+                call(arg0);
         }
     }
 }
@@ -83,7 +131,7 @@ namespace UnityEngine.UI
     {
         public class SliderEvent : UnityEvent<float> { }
 
-        [NonSerialized] private SliderEvent m_OnValueChanged;
+        private SliderEvent m_OnValueChanged;
         private float m_Value;
 
         public float minValue { get; set; }
@@ -112,7 +160,7 @@ namespace UnityEngine.UI
     {
         public class ToggleEvent : UnityEvent<bool> { }
 
-        [NonSerialized] private ToggleEvent m_OnValueChanged;
+        private ToggleEvent m_OnValueChanged;
         private bool m_IsOn;
 
         public ToggleEvent onValueChanged { get { return m_OnValueChanged ?? (m_OnValueChanged = new ToggleEvent()); } }
@@ -143,7 +191,7 @@ namespace UnityEngine.UI
             public string text { get; set; }
         }
 
-        [NonSerialized] private DropdownEvent m_OnValueChanged;
+        private DropdownEvent m_OnValueChanged;
         private int m_Value;
 
         public List<OptionData> options { get; set; } = new List<OptionData>();
@@ -171,7 +219,7 @@ namespace UnityEngine.UI
     {
         public class OnChangeEvent : UnityEvent<string> { }
 
-        [NonSerialized] private OnChangeEvent m_OnValueChanged;
+        private OnChangeEvent m_OnValueChanged;
         private string m_Text = "";
 
         public OnChangeEvent onValueChanged { get { return m_OnValueChanged ?? (m_OnValueChanged = new OnChangeEvent()); } }
@@ -188,5 +236,17 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(value);
             }
         }
+    }
+
+    /// <summary>
+    /// Nothing clicks here: a caller invokes onClick.
+    /// </summary>
+    public partial class Button : Selectable
+    {
+        public class ButtonClickedEvent : UnityEvent { }
+
+        private ButtonClickedEvent m_OnClick;
+
+        public ButtonClickedEvent onClick { get { return m_OnClick ?? (m_OnClick = new ButtonClickedEvent()); } }
     }
 }
