@@ -19,11 +19,10 @@ public class Startup : MonoBehaviour {
 		Client.ServerSettings.Username = playerName;
 		Client.ServerSettings.ServerName = playerName + "'s Hockey Server";
 
-		// Args[1] is taken as a server ID and must parse as a long, or Start throws before any
-		// scene loads.
-		if (args.Length > 1) {
-			string serverID = args [1];
-			Client.ServerSettings.SetCurrentServer (long.Parse (serverID), false);
+		// Args[1] is a server ID when it is a number; another argument (a flag) is none.
+		long serverID;
+		if (args.Length > 1 && long.TryParse (args [1], out serverID)) {
+			Client.ServerSettings.SetCurrentServer (serverID, false);
 			Client.ServerSettings.SetGameVisibility (Client.EGameVisibility.Friends);
 			LoadingScreen.Instance.LoadScene ("Client", true);
 		} else {
