@@ -8,8 +8,9 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// A match on the host's Server scene with AI on, ticked from FixedUpdate by the player loop as the
-/// server does; one human joins Home, which the warmup countdown needs.
+/// A match on the host's rink (its Server scene without the game server) with AI on, ticked from
+/// FixedUpdate by the player loop as the server does; one human joins Home, which the warmup
+/// countdown needs.
 /// </summary>
 public class MatchTests
 {
@@ -52,8 +53,8 @@ public class MatchTests
     private void StartMatch(double periodSeconds)
     {
         PlayerLoop.Reset();
-        Host.Program.RegisterScenes();
-        SceneManager.LoadScene("Server");
+        SceneManager.Register("Rink", Host.ServerScene.BuildRink);
+        SceneManager.LoadScene("Rink");
         PlayerLoop.Step();
         new SoundEvents();
         m_Game = new GameController(new Configuration { AIEnabled = true, PeriodLength = TimeSpan.FromSeconds(periodSeconds) });

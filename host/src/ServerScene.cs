@@ -1,17 +1,27 @@
-using System.Reflection;
 using Game;
 using Game.Physics;
 using UnityEngine;
+using static Host.SceneObjects;
 
 namespace Host
 {
     /// <summary>
-    /// The "Server" scene: ServerGameBuilder with its templates (skater, puck, net, goalie) and the
-    /// rink boards. Layers: 8 player, 10 net (goalies too), 11 puck.
+    /// The "Server" scene: 001's Server (it starts the GameServer and ticks it at the physics rate) on
+    /// the rink: ServerGameBuilder with its templates (skater, puck, net, goalie) and the boards.
+    /// Layers: 8 player, 10 net (goalies too), 11 puck.
     /// </summary>
     public static class ServerScene
     {
         public static void Build()
+        {
+            BuildRink();
+            new GameObject("Server").AddComponent<Server>();
+        }
+
+        /// <summary>
+        /// The rink alone, for a match that a test ticks.
+        /// </summary>
+        public static void BuildRink()
         {
             var builder = new GameObject("ServerGameBuilder").AddComponent<ServerGameBuilder>();
             builder.HockeyPlayerPrefab = Skater();
@@ -26,8 +36,6 @@ namespace Host
             boards.Length = 60;
             boards.Width = 26;
             boards.CurveSegments = 10;
-
-            // 001's Server component (FixedUpdate -> GameServer.Tick) joins this scene once 001 builds.
         }
 
         private static HockeyPlayerPhysics Skater()
@@ -132,14 +140,6 @@ namespace Host
             child.transform.SetParent(parent.transform, false);
             child.transform.localPosition = localPosition;
             return child;
-        }
-
-        /// <summary>
-        /// A script's private serialized field, as a scene file would set it.
-        /// </summary>
-        private static void Set(object target, string field, object value)
-        {
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
         }
     }
 }
