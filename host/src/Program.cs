@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -11,12 +12,21 @@ namespace Host
     {
         public static void RegisterScenes()
         {
+            SceneManager.Register("Boot", BootScene.Build);
+            SceneManager.Register("Frontend", FrontendScene.Build);
             SceneManager.Register("Server", ServerScene.Build);
+            SceneManager.Register("Client", ClientScene.Build);
         }
 
+        /// <summary>
+        /// As a build made to run headless too: in batch mode (-batchmode) the dedicated server, the
+        /// "Server" scene; else the boot scene, which goes on to "Frontend" (or joins the server id
+        /// given).
+        /// </summary>
         public static void Main(string[] args)
         {
             RegisterScenes();
+            SceneManager.LoadScene(args.Contains("-batchmode") ? "Server" : "Boot");
             PlayerLoop.Run(() => false, Timeout.InfiniteTimeSpan);
         }
     }
