@@ -1,0 +1,113 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Threading;
+using Client;
+using Client.Frontend;
+using HockeyModules.ClientApi;
+using HockeyModules.DataModel;
+using HockeyModules.Networking.Lidgren;
+using Lidgren.Network;
+using MasterServer;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The programs' starts through the host's scenes: the dedicated server (the host in batch mode, a
+/// process of its own) and a quick match hosted from the client's front end.
+/// </summary>
+public class HostTests
+{
+    [Fact]
+    public void TheDedicatedServerListensAndIsListedByTheMasterServer()
+    {
+        var master = new MasterServerCore();
+        master.Start();
+        var start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true };
+        start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Host.dll"));
+        start.ArgumentList.Add("-batchmode");
+        start.ArgumentList.Add("-nographics");
+        start.Environment["HOCKEY_MASTER_SERVER_IP"] = "127.0.0.1";
+        var server = Process.Start(start);
+        server.BeginOutputReadLine();
+        server.BeginErrorReadLine();
+        var client = new NetClient(new NetPeerConfiguration("game"));
+        client.Configuration.EnableMessageType(NetIncomingMessageType.UnconnectedData);
+        client.Start();
+        try
+        {
+            string name = null;
+            IPEndPoint external = null;
+            for (var deadline = DateTime.UtcNow.AddSeconds(30); name == null && DateTime.UtcNow < deadline; Thread.Sleep(200))
+            {
+                var request = client.CreateMessage();
+                request.Write((byte)MasterServerMessageType.RequestHostList);
+                client.SendUnconnectedMessage(request, new IPEndPoint(IPAddress.Loopback, master.Port));
+                for (var reply = client.ReadMessage(); reply != null; reply = client.ReadMessage())
+                {
+                    if (reply.MessageType != NetIncomingMessageType.UnconnectedData)
+                        continue;
+                    reply.ReadInt64();
+                    name = reply.ReadString();
+                    reply.ReadIPEndPoint();
+                    external = reply.ReadIPEndPoint();
+                }
+            }
+            // Named in server_settings.json, and registered from the game port it listens on.
+            Assert.Equal("Dedicated Hockey Server", name);
+            Assert.Equal(14242, external.Port);
+        }
+        finally
+        {
+            server.Kill();
+            server.WaitForExit();
+            client.Shutdown("bye");
+            master.Stop();
+        }
+    }
+
+    [Fact]
+    public void AQuickMatchFromTheFrontEndHostsTheGameAndJoinsItAsAdminWithTheGameUI()
+    {
+        PlayerLoop.Reset();
+        Rewired.ReInput.Reset();
+        var data = Path.Combine(Path.GetTempPath(), "hockey-" + Guid.NewGuid());
+        Application.persistentDataPath = data;
+        // Left by a league game: the main menu makes the next game a quick match.
+        ServerSettings.IsLeagueGame = true;
+        ServerSettings.IsAdmin = false;
+        Host.Program.RegisterScenes();
+        SceneManager.LoadScene("Boot");
+        Assert.True(Run(() => UnityEngine.Object.FindObjectOfType<MainMenuScreen>() != null && !LoadingScreen.Instance.Overlay.activeSelf, 10));
+
+        var quickMatch = UnityEngine.Object.FindObjectsOfType<Button>().Single(x => x.name == "QuickMatch");
+        quickMatch.onClick.Invoke();
+        var screen = UnityEngine.Object.FindObjectOfType<CreateServerScreen>();
+        screen.HomeSelect.CycleValue(1);
+        screen.AIToggle.CycleValue(1);
+        screen.GameVisibility.CycleValue(2);
+        var home = screen.HomeTeamName.text;
+        screen.ClickStart();
+
+        // Connected to the game the Server scene hosts, initialised, admin, the game's menu open.
+        Assert.True(Run(() => ServerSettings.IsAdmin && UnityEngine.Object.FindObjectOfType<PlayerListView>() != null, 20));
+        Assert.True(ClientApi.Connected);
+        Assert.Equal(home, ClientApi.Cache.Teams[ETeam.Home].Name);
+        Assert.False(ClientApi.Cache.AIEnabled);
+        Assert.False(PopupManager.Instance.Dialog.gameObject.activeSelf);
+
+        // Every way out of a game loads the front end, which ends the game and its server.
+        LoadingScreen.Instance.LoadScene("Frontend");
+        Assert.True(Run(() => UnityEngine.Object.FindObjectOfType<MainMenuScreen>() != null && !LoadingScreen.Instance.Overlay.activeSelf, 5));
+        Directory.Delete(data, true);
+    }
+
+    private static bool Run(Func<bool> until, double seconds)
+    {
+        return PlayerLoop.Run(until, TimeSpan.FromSeconds(seconds));
+    }
+}
