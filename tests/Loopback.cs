@@ -15,9 +15,9 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// A GameServer on the host's Server scene, ticked from FixedUpdate as 001's Server component does,
-/// and ClientApi listening every frame as ClientApiTest does. Other clients are LidgrenClients with
-/// a handler that keeps what they receive.
+/// A GameServer on the host's rink (its Server scene without 001's Server component), ticked from
+/// FixedUpdate as that component does, and ClientApi listening every frame as ClientApiTest does.
+/// Other clients are LidgrenClients with a handler that keeps what they receive.
 /// </summary>
 public abstract class Loopback : IDisposable
 {
@@ -81,8 +81,8 @@ public abstract class Loopback : IDisposable
     protected void StartServer(Configuration config)
     {
         PlayerLoop.Reset();
-        Host.Program.RegisterScenes();
-        SceneManager.LoadScene("Server");
+        SceneManager.Register("Rink", Host.ServerScene.BuildRink);
+        SceneManager.LoadScene("Rink");
         PlayerLoop.Step();
         m_Server = new GameServer(config);
         m_Server.Start();
