@@ -104,6 +104,8 @@ public class HostTests
         LoadingScreen.Instance.LoadScene("Frontend");
         Assert.True(Run(() => UnityEngine.Object.FindObjectOfType<MainMenuScreen>() != null && !LoadingScreen.Instance.Overlay.activeSelf, 5));
         Directory.Delete(data, true);
+        // The game's menu was open, which holds back pad input; the next tests' clients send theirs.
+        ClientApi.SendingInputs = true;
     }
 
     private static bool Run(Func<bool> until, double seconds)
