@@ -26,6 +26,8 @@ namespace Host
             dialog.Title = Add<Text>(dialog, "Title");
             dialog.Message = Add<Text>(dialog, "Message");
             dialog.ButtonLabels = new[] { Add<Text>(dialog, "Button1"), Add<Text>(dialog, "Button2") };
+            dialog.ButtonLabels[0].gameObject.AddComponent<Button>().onClick.AddPersistentListener(() => dialog.Press(0));
+            dialog.ButtonLabels[1].gameObject.AddComponent<Button>().onClick.AddPersistentListener(() => dialog.Press(1));
             root.AddComponent<PopupManager>().Dialog = dialog;
 
             root.AddComponent<MusicManager>().Music = root.AddComponent<AudioSource>();

@@ -7,8 +7,9 @@ namespace Host
 {
     /// <summary>
     /// The "Frontend" scene: FrontEndManager, the EventSystem, and the menu (MenuScreenManager) whose
-    /// screens, its children, are at these indices. The main menu's buttons open the others; each
-    /// screen's controls call its handlers.
+    /// screens, its children, are at these indices. The main menu's buttons open the others; the
+    /// others have a Back button and buttons for their actions, and their controls call their
+    /// handlers.
     /// </summary>
     public static class FrontendScene
     {
@@ -46,7 +47,7 @@ namespace Host
 
         private static MenuScreen CreateServerScreen(MenuScreenManager menu)
         {
-            var screen = Add<CreateServerScreen>(menu, "CreateServer", false);
+            var screen = Screen<CreateServerScreen>(menu, "CreateServer");
             screen.HomeIcon = Add<ColorSwapDemo>(screen, "HomeIcon");
             screen.AwayIcon = Add<ColorSwapDemo>(screen, "AwayIcon");
             screen.HomeSelect = Cycle(screen, "HomeSelect", screen.OnSetHomeTeam);
@@ -58,12 +59,13 @@ namespace Host
             screen.HomeTeamName = Add<Text>(screen, "HomeTeamName");
             screen.AwayTeamName = Add<Text>(screen, "AwayTeamName");
             screen.FirstSelected = screen.HomeSelect.gameObject;
+            Button(screen, "Start", screen.ClickStart);
             return screen;
         }
 
         private static MenuScreen CreateLeagueGameScreen(MenuScreenManager menu)
         {
-            var screen = Add<CreateLeagueGameScreen>(menu, "CreateLeagueGame", false);
+            var screen = Screen<CreateLeagueGameScreen>(menu, "CreateLeagueGame");
             screen.HomeIcon = Add<ColorSwapDemo>(screen, "HomeIcon");
             screen.AwayIcon = Add<ColorSwapDemo>(screen, "AwayIcon");
             screen.GameVisibility = Cycle(screen, "Visibility", screen.OnSetServerPublic, "Public", "Friends Only", "Private");
@@ -75,47 +77,66 @@ namespace Host
             screen.HomeTeamRecord = Add<Text>(screen, "HomeTeamRecord");
             screen.AwayTeamRecord = Add<Text>(screen, "AwayTeamRecord");
             screen.FirstSelected = screen.GameVisibility.gameObject;
+            Button(screen, "Start", screen.ClickStart);
+            Button(screen, "Simulate", screen.SimulateGame);
             return screen;
         }
 
         private static MenuScreen CreateLeagueScreen(MenuScreenManager menu)
         {
-            var screen = Add<CreateLeagueScreen>(menu, "CreateLeague", false);
+            var screen = Screen<CreateLeagueScreen>(menu, "CreateLeague");
             screen.TeamIcon = Add<ColorSwapDemo>(screen, "TeamIcon");
             screen.Graphic = Add<Animator>(screen, "Graphic").gameObject;
             screen.TeamSelect = Cycle(screen, "Team", screen.SelectTeam);
             screen.NumTeams = Cycle(screen, "NumTeams", screen.SelectNumTeams);
             screen.NumWeeks = Cycle(screen, "NumWeeks", screen.SetNumWeeks, "10 Weeks", "20 Weeks", "5 Weeks");
             screen.FirstSelected = screen.TeamSelect.gameObject;
+            Button(screen, "Create", screen.CreateLeague);
             return screen;
         }
 
         private static MenuScreen CreateTeamScreen(MenuScreenManager menu, ColorSwapDemo banner)
         {
-            var screen = Add<CreateTeamScreen>(menu, "CreateTeam", false);
+            var screen = Screen<CreateTeamScreen>(menu, "CreateTeam");
             screen.Pickers = new[] { Add<ColorPicker>(screen, "Primary"), Add<ColorPicker>(screen, "Secondary"), Add<ColorPicker>(screen, "Tertiary") };
             screen.TeamName = Field(screen, "TeamName");
             screen.Graphic = banner.gameObject;
             screen.FirstSelected = screen.TeamName.gameObject;
+            Button(screen, "Save", screen.OnSaveTeam);
             return screen;
         }
 
         private static MenuScreen ManageTeamsScreen(MenuScreenManager menu, ColorSwapDemo banner)
         {
-            var screen = Add<ManageTeamsScreen>(menu, "ManageTeams", false);
+            var screen = Screen<ManageTeamsScreen>(menu, "ManageTeams");
             screen.Banner = banner;
             screen.TeamSelect = Cycle(screen, "Team", screen.SelectTeam);
             screen.CreateTeamScreenIndex = CreateTeam;
             screen.FirstSelected = screen.TeamSelect.gameObject;
+            Button(screen, "New", screen.NewTeam);
+            Button(screen, "Edit", screen.EditTeam);
+            Button(screen, "Delete", screen.DeleteTeam);
+            Button(screen, "Restore", screen.RestoreDefaultTeams);
             return screen;
         }
 
         private static MenuScreen LeagueScreen(MenuScreenManager menu)
         {
-            var screen = Add<LeagueScreen>(menu, "League", false);
+            var screen = Screen<LeagueScreen>(menu, "League");
             screen.NextGameText = Add<Text>(screen, "NextGame");
             screen.Standings = Add<Text>(screen, "Standings");
             screen.Results = Add<Text>(screen, "Results");
+            screen.FirstSelected = Button(screen, "NextGame", () => menu.Transition(CreateLeagueGame)).gameObject;
+            return screen;
+        }
+
+        /// <summary>
+        /// A screen, hidden, with its Back button.
+        /// </summary>
+        private static T Screen<T>(MenuScreenManager menu, string name) where T : MenuScreen
+        {
+            var screen = Add<T>(menu, name, false);
+            Button(screen, "Back", menu.Back);
             return screen;
         }
 

@@ -71,10 +71,10 @@ namespace Host
         }
 
         /// <summary>
-        /// Settings screen (volumes, screen shake, rumble, resolution, full screen), in the front end
-        /// and in the game's menu.
+        /// Settings screen (volumes, screen shake, rumble, resolution, full screen, back), in the front
+        /// end and in the game's menu.
         /// </summary>
-        public static SettingsMenuView Settings(Component menu)
+        public static SettingsMenuView Settings(MenuScreenManager menu)
         {
             var view = Add<SettingsMenuView>(menu, "Settings", false);
             view.MasterVolume = Slider(view, "MasterVolume", view.OnChangeMasterVolume);
@@ -87,6 +87,7 @@ namespace Host
             view.Fullscreen = Add<Toggle>(view, "Fullscreen");
             view.Fullscreen.onValueChanged.AddPersistentListener(view.OnSetFullscreen);
             view.FirstSelected = view.MasterVolume.gameObject;
+            Button(view, "Back", menu.Back);
             return view;
         }
 
