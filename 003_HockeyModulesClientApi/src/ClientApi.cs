@@ -81,8 +81,9 @@ namespace HockeyModules.ClientApi
                 Logger.Trace("Requesting NAT introduction to game host {0}", gameId);
 
                 // The serverAddress is filled in by the callback when the introduction finishes.
-                // The next steps depend on it being set by then.
-                yield return s_Client.RequestNatIntroduction(gameId, internalAddress, masterServerAddress, x => { serverAddress = x; });
+                // The next steps depend on it being set by then. The host punches through to the
+                // internal address at this client's own port, known once the client has started.
+                yield return s_Client.RequestNatIntroduction(gameId, new IPEndPoint(internalAddress.Address, s_Client.Port), masterServerAddress, x => { serverAddress = x; });
             }
             else
             {
