@@ -14,7 +14,7 @@ namespace Host
     public static class FrontendScene
     {
         public const int MainMenu = 0, CreateServer = 1, CreateLeagueGame = 2, CreateLeague = 3, CreateTeam = 4,
-            ManageTeams = 5, Settings = 6, League = 7;
+            ManageTeams = 5, Settings = 6, League = 7, ServerList = 8;
 
         public static void Build()
         {
@@ -30,7 +30,8 @@ namespace Host
             menu.Screens = new[]
             {
                 Main(menu), CreateServerScreen(menu), CreateLeagueGameScreen(menu), CreateLeagueScreen(menu),
-                CreateTeamScreen(menu, banner), ManageTeamsScreen(menu, banner), SceneObjects.Settings(menu), LeagueScreen(menu)
+                CreateTeamScreen(menu, banner), ManageTeamsScreen(menu, banner), SceneObjects.Settings(menu), LeagueScreen(menu),
+                ServerListScreen(menu)
             };
         }
 
@@ -42,6 +43,7 @@ namespace Host
             Button(main, "NewLeague", () => menu.Transition(CreateLeague));
             Button(main, "Teams", () => menu.Transition(ManageTeams));
             Button(main, "Settings", () => menu.Transition(Settings));
+            Button(main, "ServerList", () => menu.Transition(ServerList));
             return main;
         }
 
@@ -127,6 +129,18 @@ namespace Host
             screen.Standings = Add<Text>(screen, "Standings");
             screen.Results = Add<Text>(screen, "Results");
             screen.FirstSelected = Button(screen, "NextGame", () => menu.Transition(CreateLeagueGame)).gameObject;
+            return screen;
+        }
+
+        /// <summary>
+        /// The listed games: a row template (a button with the host's name) and the list they go in.
+        /// </summary>
+        private static MenuScreen ServerListScreen(MenuScreenManager menu)
+        {
+            var screen = Screen<ServerListScreen>(menu, "ServerList");
+            screen.HostPrefab = PlayerLoop.CreatePrefab("ServerListRow").AddComponent<Button>();
+            Add<Text>(screen.HostPrefab, "Name");
+            screen.ListRoot = Child(screen, "List").transform;
             return screen;
         }
 
