@@ -38,7 +38,7 @@ namespace Host
         {
             var main = Add<MainMenuScreen>(menu, "MainMenu", false);
             main.FirstSelected = Button(main, "QuickMatch", () => menu.Transition(CreateServer)).gameObject;
-            Button(main, "League", () => menu.Transition(League));
+            Button(main, "League", () => menu.Transition(LeagueSaveData.CurrentLeague == null ? CreateLeague : League));
             Button(main, "NewLeague", () => menu.Transition(CreateLeague));
             Button(main, "Teams", () => menu.Transition(ManageTeams));
             Button(main, "Settings", () => menu.Transition(Settings));
