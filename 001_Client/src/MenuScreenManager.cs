@@ -68,12 +68,13 @@ public class MenuScreenManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Back to the screen shown before the open one; with none, the open one stays.
+    /// Back to the screen shown before the open one; with none (the menu opened on another screen,
+    /// StartingScreenIndex), to the main menu.
     /// </summary>
     public void Back()
     {
         if (m_Back.Count == 0)
-            return;
+            m_Back.Push((int)EMenu.MainMenu);
         Screens[m_Current].OnTransitionOut();
         m_Current = m_Back.Pop();
         Screens[m_Current].OnTransitionIn();
