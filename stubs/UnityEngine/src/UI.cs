@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -15,25 +16,41 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0>(T0 arg0);
 
     /// <summary>
-    /// Persistent listeners stand for the calls a scene or prefab stores: Instantiate gives the
-    /// copy's event them, pointed at the copied objects. Those added with AddListener stay behind.
+    /// Persistent listeners stand for the calls a scene or prefab stores (with the argument it
+    /// stores, if any): Instantiate gives the copy's event them, pointed at the copied objects.
+    /// Those added with AddListener stay behind.
     /// </summary>
     public abstract class UnityEventBase
     {
         private readonly List<Delegate> m_Persistent = new List<Delegate>();
+        // The stored argument of the persistent calls given one, by their place in m_Persistent.
+        private readonly Dictionary<int, object> m_Arguments = new Dictionary<int, object>();
         private readonly List<Delegate> m_Listeners = new List<Delegate>();
 
         protected void Add(Delegate call, bool persistent) { (persistent ? m_Persistent : m_Listeners).Add(call); }
 
+        protected void Add<T>(UnityAction<T> call, T argument)
+        {
+            m_Arguments[m_Persistent.Count] = argument;
+            m_Persistent.Add(call);
+        }
+
         protected void Remove(Delegate call) { m_Listeners.Remove(call); }
 
-        protected Delegate[] Calls { get { return m_Persistent.Concat(m_Listeners).ToArray(); } }
+        protected Delegate[] Calls { get { return m_Persistent.Select((x, i) => m_Arguments.ContainsKey(i) ? Bind(x, m_Arguments[i]) : x).Concat(m_Listeners).ToArray(); } }
+
+        private static UnityAction Bind(Delegate call, object argument)
+        {
+            return () => call.Method.Invoke(call.Target, BindingFlags.DoNotWrapExceptions, null, new[] { argument }, null);
+        }
 
         internal UnityEventBase Copy(Func<object, object> remap)
         {
             var copy = (UnityEventBase)Activator.CreateInstance(GetType(), true);
             foreach (var call in m_Persistent)
                 copy.m_Persistent.Add(Delegate.CreateDelegate(call.GetType(), remap(call.Target), call.Method));
+            foreach (var argument in m_Arguments)
+                copy.m_Arguments.Add(argument.Key, argument.Value);
             return copy;
         }
     }
@@ -46,6 +63,11 @@ namespace UnityEngine.Events
         /// For the host: a call the scene or prefab stores.
         /// </summary>
         public void AddPersistentListener(UnityAction call) { Add(call, true); }
+
+        /// <summary>
+        /// For the host: a call the scene or prefab stores with its argument.
+        /// </summary>
+        public void AddPersistentListener<T>(UnityAction<T> call, T argument) { Add(call, argument); }
 
         public void RemoveListener(UnityAction call) { Remove(call); }
 
