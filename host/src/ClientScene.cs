@@ -17,7 +17,8 @@ namespace Host
     public static class ClientScene
     {
         /// <summary>
-        /// The game's menu screens, by index; UIController opens the first.
+        /// The game's menu screens, by index; UIController opens the first, the menu's "<name>Tab"
+        /// buttons each. Admin rows have Kick and Ban buttons, the Admin screen ClearBans.
         /// </summary>
         public const int Players = 0, Settings = 1, Admin = 2, Boxscore = 3;
 
@@ -80,12 +81,18 @@ namespace Host
             var admin = Add<MenuScreen>(menu, "Admin", false);
             var list = admin.gameObject.AddComponent<AdminPlayerListController>();
             Set(list, "m_ListRoot", Child(admin, "List").transform);
-            list.adminPlayerListElement = PlayerLoop.CreatePrefab("AdminPlayerListElement").AddComponent<AdminPlayerListElement>();
-            list.adminPlayerListElement.PlayerName = Add<Text>(list.adminPlayerListElement, "Name");
+            var row = list.adminPlayerListElement = PlayerLoop.CreatePrefab("AdminPlayerListElement").AddComponent<AdminPlayerListElement>();
+            row.PlayerName = Add<Text>(row, "Name");
+            Button(row, "Kick", row.Kick);
+            Button(row, "Ban", row.Ban);
+            Button(admin, "ClearBans", list.ClearBans);
 
             var boxscore = Add<MenuScreen>(menu, "Boxscore", false);
             AddBoxscore(boxscore.gameObject);
             menu.Screens = new[] { players, SceneObjects.Settings(menu), admin, boxscore };
+            // A button a screen, over them all.
+            for (int i = 0; i < menu.Screens.Length; i++)
+                Add<Button>(menu, menu.Screens[i].name + "Tab").onClick.AddPersistentListener<int>(menu.Transition, i);
             return menu;
         }
 
