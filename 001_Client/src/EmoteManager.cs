@@ -24,8 +24,21 @@ public class EmoteManager : MonoBehaviour
         Emotes = JsonConvert.DeserializeObject<Dictionary<EEmote, string[]>>(emoteJson.text);
     }
 
+    /// <summary>
+    /// A local player's D-pad sends an emote: up, down, left and right in EEmote's order.
+    /// </summary>
     void Update()
     {
+        if (ClientApi.Cache == null)
+            return;
+        foreach (var input in ClientApi.Cache.Inputs)
+        {
+            foreach (EEmote emote in Enum.GetValues(typeof(EEmote)))
+            {
+                if (input.Value.IsButtonPressed(EGamePadButton.DUp + (int)emote))
+                    ClientApi.SendEmote(input.Key, emote);
+            }
+        }
     }
 
     private void HandleEmote(Emote emote)
