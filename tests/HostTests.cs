@@ -1,17 +1,11 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Reflection;
-using System.Threading;
 using Client;
 using Client.Frontend;
 using HockeyModules.ClientApi;
 using HockeyModules.DataModel;
-using HockeyModules.Networking.Lidgren;
-using Lidgren.Network;
-using MasterServer;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -26,48 +20,11 @@ public class HostTests
     [Fact]
     public void TheDedicatedServerListensAndIsListedByTheMasterServer()
     {
-        var master = new MasterServerCore();
-        master.Start();
-        var start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true };
-        start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Host.dll"));
-        start.ArgumentList.Add("-batchmode");
-        start.ArgumentList.Add("-nographics");
-        start.Environment["HOCKEY_MASTER_SERVER_IP"] = "127.0.0.1";
-        var server = Process.Start(start);
-        server.BeginOutputReadLine();
-        server.BeginErrorReadLine();
-        var client = new NetClient(new NetPeerConfiguration("game"));
-        client.Configuration.EnableMessageType(NetIncomingMessageType.UnconnectedData);
-        client.Start();
-        try
+        using (var server = new JoinTests.DedicatedServer())
         {
-            string name = null;
-            IPEndPoint external = null;
-            for (var deadline = DateTime.UtcNow.AddSeconds(30); name == null && DateTime.UtcNow < deadline; Thread.Sleep(200))
-            {
-                var request = client.CreateMessage();
-                request.Write((byte)MasterServerMessageType.RequestHostList);
-                client.SendUnconnectedMessage(request, new IPEndPoint(IPAddress.Loopback, master.Port));
-                for (var reply = client.ReadMessage(); reply != null; reply = client.ReadMessage())
-                {
-                    if (reply.MessageType != NetIncomingMessageType.UnconnectedData)
-                        continue;
-                    reply.ReadInt64();
-                    name = reply.ReadString();
-                    reply.ReadIPEndPoint();
-                    external = reply.ReadIPEndPoint();
-                }
-            }
             // Named in server_settings.json, and registered from the game port it listens on.
-            Assert.Equal("Dedicated Hockey Server", name);
-            Assert.Equal(14242, external.Port);
-        }
-        finally
-        {
-            server.Kill();
-            server.WaitForExit();
-            client.Shutdown("bye");
-            master.Stop();
+            Assert.Equal("Dedicated Hockey Server", server.Name);
+            Assert.Equal(14242, server.External.Port);
         }
     }
 
@@ -136,7 +93,7 @@ public class HostTests
         ClientApi.SendingInputs = true;
     }
 
-    private static bool Run(Func<bool> until, double seconds)
+    internal static bool Run(Func<bool> until, double seconds)
     {
         return PlayerLoop.Run(until, TimeSpan.FromSeconds(seconds));
     }

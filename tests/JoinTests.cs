@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Reflection;
 using System.Threading;
 using Client;
 using Client.Frontend;
@@ -14,9 +13,9 @@ using Lidgren.Network;
 using MasterServer;
 using Steamworks;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static HostTests;
 
 /// <summary>
 /// Joining another's game through the master server's introduction: by server id at start, by a
@@ -30,6 +29,8 @@ public class JoinTests : IClassFixture<JoinTests.DedicatedServer>
         public readonly MasterServerCore Master = new MasterServerCore();
         public readonly Process Process;
         public readonly long Id;
+        public readonly string Name;
+        public readonly IPEndPoint External;
 
         public DedicatedServer()
         {
@@ -46,8 +47,12 @@ public class JoinTests : IClassFixture<JoinTests.DedicatedServer>
                 client.SendUnconnectedMessage(request, new IPEndPoint(IPAddress.Loopback, Master.Port));
                 for (var reply = client.ReadMessage(); reply != null; reply = client.ReadMessage())
                 {
-                    if (reply.MessageType == NetIncomingMessageType.UnconnectedData)
-                        Id = reply.ReadInt64();
+                    if (reply.MessageType != NetIncomingMessageType.UnconnectedData)
+                        continue;
+                    Id = reply.ReadInt64();
+                    Name = reply.ReadString();
+                    reply.ReadIPEndPoint();
+                    External = reply.ReadIPEndPoint();
                 }
             }
             client.Shutdown("bye");
@@ -153,18 +158,12 @@ public class JoinTests : IClassFixture<JoinTests.DedicatedServer>
     }
 
     /// <summary>
-    /// The client's boot scene, on to the main menu (the loading overlay hides only after a
-    /// process's first boot); returns its temporary data folder.
+    /// The client's start (HostTests.Start) on a temporary data folder, which it returns.
     /// </summary>
     private static string Boot()
     {
-        PlayerLoop.Reset();
-        Rewired.ReInput.Reset();
         var data = Path.Combine(Path.GetTempPath(), "hockey-" + Guid.NewGuid());
-        Application.persistentDataPath = data;
-        Host.Program.RegisterScenes();
-        SceneManager.LoadScene("Boot");
-        Run(() => UnityEngine.Object.FindObjectOfType<MainMenuScreen>() != null, 10);
+        HostTests.Start(data);
         return data;
     }
 
@@ -181,8 +180,7 @@ public class JoinTests : IClassFixture<JoinTests.DedicatedServer>
     }
 
     /// <summary>
-    /// Back to the front end, which leaves the game; the settings a join changed are put back, and
-    /// the next boot in this process is a first boot again.
+    /// Back to the front end, which leaves the game; the settings a join changed are put back.
     /// </summary>
     private static void Leave(string data)
     {
@@ -192,13 +190,8 @@ public class JoinTests : IClassFixture<JoinTests.DedicatedServer>
         ServerSettings.SetGameVisibility(EGameVisibility.Private);
         ClientApi.SendingInputs = true;
         Rewired.ReInput.Reset();
-        typeof(FrontEndManager).GetField("m_Started", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         if (Directory.Exists(data))
             Directory.Delete(data, true);
     }
 
-    private static bool Run(Func<bool> until, double seconds)
-    {
-        return PlayerLoop.Run(until, TimeSpan.FromSeconds(seconds));
-    }
 }

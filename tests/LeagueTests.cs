@@ -10,9 +10,9 @@ using HockeyModules.ClientApi;
 using HockeyModules.DataModel;
 using Newtonsoft.Json;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static HostTests;
 
 /// <summary>
 /// Teams and the league (jobs 18, 19) from the front end the host boots into, by its buttons and
@@ -24,13 +24,8 @@ public class LeagueTests : IDisposable
 
     public LeagueTests()
     {
-        PlayerLoop.Reset();
-        Rewired.ReInput.Reset();
-        Application.persistentDataPath = m_Data;
         FreshProgram();
-        Host.Program.RegisterScenes();
-        SceneManager.LoadScene("Boot");
-        Assert.True(Run(() => Find<MainMenuScreen>() != null && !LoadingScreen.Instance.Overlay.activeSelf, 10));
+        HostTests.Start(m_Data);
     }
 
     [Fact]
@@ -257,10 +252,6 @@ public class LeagueTests : IDisposable
         Rewired.ReInput.players.GetPlayer(0).SetButton(action, false);
     }
 
-    private static bool Run(Func<bool> until, double seconds)
-    {
-        return PlayerLoop.Run(until, TimeSpan.FromSeconds(seconds));
-    }
 
     /// <summary>
     /// The game the Server scene's GameServer plays.
@@ -278,7 +269,7 @@ public class LeagueTests : IDisposable
 
     /// <summary>
     /// As at the program's start: the save data classes keep their folder, teams and database once
-    /// used, and the front end loads once.
+    /// used.
     /// </summary>
     private static void FreshProgram()
     {
@@ -288,7 +279,6 @@ public class LeagueTests : IDisposable
         db.SetValue(null, null);
         Static(typeof(TeamSaveData), "__sdp").SetValue(null, null);
         Static(typeof(TeamSaveData), "m_Teams").SetValue(null, new Dictionary<string, Team>());
-        Static(typeof(FrontEndManager), "m_Started").SetValue(null, false);
     }
 
     private static FieldInfo Static(Type type, string name)
