@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Game;
 using HockeyModules.ClientApi;
 using HockeyModules.ClientApi.CacheObjects;
 using HockeyModules.DataModel;
@@ -136,16 +137,18 @@ public class ClientServerTests : Loopback
     [Fact]
     public void AnAdminSetByPasswordKicksAPlayer()
     {
-        StartServer();
+        var config = new Configuration { BroadcastServer = false };
+        StartServer(config);
         var other = JoinPeer("Bo");
         Connect();
         string result = null;
 
-        ClientApi.SetAdmin("wrong", () => result = "admin", () => result = "refused");
+        // With no password set, the server's own is not one anyone could guess.
+        ClientApi.SetAdmin("password", () => result = "admin", () => result = "refused");
         Assert.True(RunUntil(() => result != null));
         Assert.Equal("refused", result);
         result = null;
-        ClientApi.SetAdmin("password", () => result = "admin", () => result = "refused");
+        ClientApi.SetAdmin(config.AdminPassword, () => result = "admin", () => result = "refused");
         Assert.True(RunUntil(() => result != null));
         Assert.Equal("admin", result);
 
@@ -157,11 +160,12 @@ public class ClientServerTests : Loopback
     [Fact]
     public void ABannedAddressIsRefusedUntilTheBansAreCleared()
     {
-        StartServer();
+        var config = new Configuration { BroadcastServer = false };
+        StartServer(config);
         var other = JoinPeer("Bo");
         Connect();
         bool done = false;
-        ClientApi.SetAdmin("password", () => done = true, () => { });
+        ClientApi.SetAdmin(config.AdminPassword, () => done = true, () => { });
         Assert.True(RunUntil(() => done));
 
         ClientApi.Ban(other.PlayerId, () => { }, () => { });

@@ -23,7 +23,7 @@ namespace Game
         public int MasterServerPort = 14343;
         public int GameServerPort = 14242;
         public string ServerName = "Test Server";
-        public string AdminPassword = "password";
+        public string AdminPassword = Guid.NewGuid().ToString();
         /// <summary>
         /// When false, skaters are inactive until a human takes control of one.
         /// </summary>
