@@ -50,13 +50,18 @@ public class MatchTests
     private GameController m_Game;
     private Ticker m_Ticker;
 
-    private void StartMatch(double periodSeconds)
+    private void LoadRink()
     {
         PlayerLoop.Reset();
         SceneManager.Register("Rink", Host.ServerScene.BuildRink);
         SceneManager.LoadScene("Rink");
         PlayerLoop.Step();
         new SoundEvents();
+    }
+
+    private void StartMatch(double periodSeconds)
+    {
+        LoadRink();
         m_Game = new GameController(new Configuration { AIEnabled = true, PeriodLength = TimeSpan.FromSeconds(periodSeconds) });
         m_Game.AddPlayer(1, m_Pad, false, ETeam.Home);
         m_Ticker = new GameObject("Ticker").AddComponent<Ticker>();
@@ -134,5 +139,60 @@ public class MatchTests
         Assert.Equal(EHitResult.Hit, hit.Result);
         Assert.Equal(target.Number, hit.Victim);
         Assert.Equal(ETeam.Home, hit.Team);
+    }
+
+    [Fact]
+    public void APadLeavingWhileItsSkaterChargesAShotLeavesThatSkaterSkating()
+    {
+        StartMatch(60);
+        Assert.True(RunUntil(() => m_Game.GameState == EGameState.Play, 30));
+        var skater = m_Game.Players[1].Selected;
+        m_Pad.Press(EGamePadButton.A);
+        Assert.Equal(EPlayerState.Shooting, skater.State);
+
+        m_Game.RemovePlayer(1);
+
+        Assert.Equal(EPlayerState.Skating, skater.State);
+    }
+
+    [Fact]
+    public void ALostPuckKeepsItsCarriersHeadingAndCollidesWithItAfterThePeriod()
+    {
+        StartMatch(60);
+        Assert.True(RunUntil(() => m_Game.GameState == EGameState.Play, 30));
+        var puck = m_Game.Physics.Puck;
+        var carrier = m_Game.Players[1].Selected;
+        Action carry = () =>
+        {
+            puck.CancelPossession(false);
+            puck.GainPossesion(carrier);
+            carrier.GainPossession(puck);
+        };
+        carry();
+        carrier.Velocity = new Vector(6, 0);
+        puck.CancelPossession();
+        Assert.True(puck.Velocity.x > 0);
+
+        // Held as the period ends: every skater is stood up, then the faceoff takes the puck.
+        carry();
+        m_Game.Model.GameClock.Reset(TimeSpan.FromSeconds(0.05));
+        m_Game.Model.GameClock.Start();
+        Assert.True(RunUntil(() => m_Game.GameState == EGameState.Faceoff, 30));
+
+        Assert.Null(puck.Owner);
+        Assert.False(Physics2D.GetIgnoreCollision(carrier.GetComponent<Collider2D>(), puck.GetComponent<Collider2D>()));
+    }
+
+    [Fact]
+    public void WithoutAIAPadThatChangesTeamTakesASkaterOfItsNewTeam()
+    {
+        LoadRink();
+        m_Game = new GameController(new Configuration { AIEnabled = false });
+        m_Game.AddPlayer(1, m_Pad, false, ETeam.Home);
+        var controls = m_Game.Players[1];
+
+        controls.SetTeam(ETeam.Away);
+
+        Assert.Equal(ETeam.Away, controls.Selected.Team);
     }
 }

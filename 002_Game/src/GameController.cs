@@ -401,7 +401,7 @@ namespace Game
         public static Dictionary<int, int> SelectedPlayers(this Dictionary<int, PlayerControls> playerControls, ETeam team)
         {
             var ret = new Dictionary<int, int>();
-            foreach (var entry in playerControls.Where(x => x.Value.Team == team))
+            foreach (var entry in playerControls.Where(x => x.Value.Team == team && x.Value.Selected != null))
                 ret.Add(entry.Key, entry.Value.Selected.Number);
             return ret;
         }
@@ -411,7 +411,7 @@ namespace Game
         public static Dictionary<int, int> PlayersSelected(this Dictionary<int, PlayerControls> playerControls)
         {
             var ret = new Dictionary<int, int>();
-            foreach (var entry in playerControls)
+            foreach (var entry in playerControls.Where(x => x.Value.Selected != null))
                 ret.Add(entry.Value.Selected.Number, entry.Key);
             return ret;
         }

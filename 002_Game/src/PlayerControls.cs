@@ -82,7 +82,7 @@ namespace Game
             m_GameController = controller;
             m_Selection = null;
             // Update is driven by the pad's input event, not by a frame loop; Destroy must
-            // unsubscribe it.
+            // unsubscribe it, and the puck-received handler SetTeam adds.
             m_Input.OnInputReceived += Update;
             m_AutoShotAim = autoShotAim;
             ColorId = colorId;
@@ -91,6 +91,10 @@ namespace Game
         public void Destroy()
         {
             m_Input.OnInputReceived -= Update;
+            if(m_Selection != null)
+            {
+                m_Selection.RemoveReceivedEvent(PlayerReceivedPuck);
+            }
             if(Selected != null)
             {
                 Selected.ChargeShot.CancelCharging();
@@ -209,9 +213,9 @@ namespace Game
 
         public bool TrySetSelected(HockeyPlayerPhysics player)
         {
-            // Once a skater is selected, switching is refused unless player switching and AI are
-            // both enabled.
-            if ((m_PlayerSwitchingEnabled && m_GameController.IsAIEnabled) == false && Selected != null)
+            // Once a skater of its own team is selected, switching is refused unless player
+            // switching and AI are both enabled.
+            if ((m_PlayerSwitchingEnabled && m_GameController.IsAIEnabled) == false && Selected != null && Selected.Team == Team)
                 return false;
             // A skater already held by another pad of the same team is never taken.
             if (player != null && m_Selection.IsSelectable(player) && !m_GameController.GetSelectedPlayers(Team).ContainsValue(player.Number))

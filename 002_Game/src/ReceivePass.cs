@@ -49,7 +49,7 @@ internal class ReceivePass : State
 
 	/// <summary>
 	/// Entering claims the team's single intended-receiver slot, which keeps HasPossession true
-	/// while the puck is loose; OnExit clears it again.
+	/// while the puck is loose; OnExit clears it again unless another skater has taken it.
 	/// </summary>
 	public override void OnEnter()
 	{
@@ -58,6 +58,7 @@ internal class ReceivePass : State
 
 	public override void OnExit()
 	{
-		m_AI.Team.IntendedReceiver = null;
+		if (m_AI.Team.IntendedReceiver == m_AI)
+			m_AI.Team.IntendedReceiver = null;
 	}
 }

@@ -72,6 +72,9 @@ namespace Game.Physics
 		{
 			IsCharging = false;
 			m_ShotCharge = TimeSpan.Zero;
+			// A skater left charging goes back to Skating, so it can charge again.
+			if (m_Physics.State == EPlayerState.Shooting)
+				m_Physics.State = EPlayerState.Skating;
 		}
 
 		public void ReleaseShot(HockeyModules.DataModel.Vector dir)

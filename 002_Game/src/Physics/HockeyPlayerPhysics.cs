@@ -203,7 +203,8 @@ namespace Game.Physics
             SoundEvents.Instance.AddEvent( ESoundEvent.CheckImpact);
 
             // The trigger is turned off so a falling skater cannot pick up the puck. GetUp turns
-            // it back on. Stamina refills at once, so the skater gets up fresh.
+            // it back on, with the body's collision with the puck. Stamina refills at once, so the
+            // skater gets up fresh.
             if (m_Stamina.Value <= 0 || forceFall)
             {
                 State = EPlayerState.Falling;
@@ -229,6 +230,7 @@ namespace Game.Physics
         {
             State = EPlayerState.Skating;
             m_CheckedTime = DateTime.MaxValue;
+            Physics2D.IgnoreCollision(m_Collider, GameObject.FindObjectOfType<PuckPhysics>().GetComponent<Collider2D>(), false);
             m_PuckTrigger.enabled= true;
         }
     

@@ -93,7 +93,7 @@ namespace Game.Physics
                 m_Owner.LosePossession();
                 m_Collider.enabled = true;
                 if ( inheritVelocity)
-                    m_Rigidbody.velocity = (-m_Owner.Velocity.ToUnityVector() / 3.0f);
+                    m_Rigidbody.velocity = (m_Owner.Velocity.ToUnityVector() / 3.0f);
                 m_Owner = null;
             }
         }
