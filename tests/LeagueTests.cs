@@ -78,7 +78,8 @@ public class LeagueTests : IDisposable
     [Fact]
     public void ALeagueIsCreatedWithItsSchedule()
     {
-        // With no league yet, the League button leads to making one.
+        // With no league yet, there is no next game, and the League button leads to making one.
+        Assert.Null(LeagueSaveData.GetNextGame());
         Click("League");
         Assert.NotNull(Find<CreateLeagueScreen>());
         Click("Back");

@@ -58,10 +58,11 @@ public class CreateTeamScreen : MenuScreen
             Pickers[i].CurrentColor = editing ? color : Color.black;
 
             int index = i; // Cache the index so it doesn't change in the delegate
-            // Adds a listener on every entry, so listeners pile up across repeated visits.
+            // The last visit's listener goes first, so each entry adds the only one.
+            Pickers[i].onValueChanged.RemoveAllListeners();
             Pickers[i].onValueChanged.AddListener(x => ChangeButtonColor(x, index));
-            // The banner uses the stored colour even when the picker shows black.
-            ChangeButtonColor(color, i); // Update the banner
+            // The banner and the team take the colour the picker shows.
+            ChangeButtonColor(Pickers[i].CurrentColor, i); // Update the banner
         }
         TeamName.text = CurrentTeam.Name;
         // The name cannot change while editing an existing team.

@@ -74,8 +74,8 @@ public class GameView
         }
 
         Object.Destroy(Puck.gameObject);
-        Object.Destroy(m_HomeNet);
-        Object.Destroy(m_AwayNet);
+        Object.Destroy(m_HomeNet.gameObject);
+        Object.Destroy(m_AwayNet.gameObject);
         Object.Destroy(m_Goalies[ETeam.Home].gameObject);
         Object.Destroy(m_Goalies[ETeam.Away].gameObject);
     }

@@ -104,7 +104,7 @@ public class HockeyPlayerView : MonoBehaviour {
         PuckGraphic.sortingOrder = Lines.sortingOrder + 1;
 
         // Mirrors the carried puck's x offset so it stays on the stick side when sprites flip.
-        var multiplier = z > 0f ? -1 : 1;
+        var multiplier = Sprites[0].flipX ? -1 : 1;
         PuckGraphic.transform.localPosition = new Vector2(-m_PuckPos.x * multiplier, m_PuckPos.y);
 
         // Angle from up runs 0..180 with no sign; the sprite flip supplies left or right, so only

@@ -179,8 +179,9 @@ public class LeagueSaveData
 
     public static LeagueGame GetNextGame()
     {
-        // Relies on CurrentLeague, which returns null when the league cannot be read.
-        return m_Db.GetNextUnplayedGame(CurrentLeague.Team);
+        // CurrentLeague is null when the league cannot be read; there is then no next game.
+        var league = CurrentLeague;
+        return league == null ? null : m_Db.GetNextUnplayedGame(league.Team);
     }
 
     /// <summary>

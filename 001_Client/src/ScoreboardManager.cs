@@ -68,8 +68,7 @@ public class PlayerListViewController : MonoBehaviour
 
     private void BuildPlayerList()
     {
-        // Rows are added without their team state, which is applied only by later join and leave
-        // events.
+        // AddPlayerListElement gives each row its team and colour state.
         foreach (var p in ClientApi.Cache.Players.Values)
         {
             var playerData = new PlayerListViewData

@@ -62,6 +62,7 @@ public class ZamboniScroller : MonoBehaviour {
 		// Runs after the loop above, since removing from the list while the Where query enumerates
 		// it would throw.
 		m_ActiveZambonis.RemoveAll (x => Math.Abs (x.transform.localPosition.x) > SpawnX);
+		m_NumActive = m_ActiveZambonis.Count;
 	}
 
 	private void SpawnZamboni() {

@@ -104,7 +104,8 @@ namespace Client
                                 HostList[hostId] = serverHost;
 
                                 // broadcast server found event
-                                OnReceivedHost(serverHost, hostId);
+                                if (OnReceivedHost != null)
+                                    OnReceivedHost(serverHost, hostId);
                             }
                         }
                         break;

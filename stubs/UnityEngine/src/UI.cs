@@ -37,6 +37,8 @@ namespace UnityEngine.Events
 
         protected void Remove(Delegate call) { m_Listeners.Remove(call); }
 
+        public void RemoveAllListeners() { m_Listeners.Clear(); }
+
         protected Delegate[] Calls { get { return m_Persistent.Select((x, i) => m_Arguments.ContainsKey(i) ? Bind(x, m_Arguments[i]) : x).Concat(m_Listeners).ToArray(); } }
 
         private static UnityAction Bind(Delegate call, object argument)

@@ -44,7 +44,7 @@ namespace Client.Frontend
             // Sorts ignoring a leading "The", e.g. "The Bears" sorts as "Bears".
             var teams = m_Teams.Values
                 .Select(x => x.Name)
-                .OrderBy(x => x.StartsWith("The") ? x.Substring(4) : x);
+                .OrderBy(x => x.StartsWith("The ") ? x.Substring(4) : x);
 
             if (!m_Teams.Keys.Contains(m_HomeTeam.Name) || !m_Teams.Keys.Contains(m_AwayTeam.Name))
             {
@@ -140,7 +140,7 @@ namespace Client.Frontend
             ServerSettings.HomeTeam = m_HomeTeam;
             ChangeColors();
 
-            var teams = m_Teams.Values.Select(x => x.Name).OrderBy(x => x.StartsWith("The") ? x.Substring(4) : x);
+            var teams = m_Teams.Values.Select(x => x.Name).OrderBy(x => x.StartsWith("The ") ? x.Substring(4) : x);
             // Rebuilds only the opposite picker so it leaves out the newly chosen home team.
             AwaySelect.Options = teams.Where(x => x != m_HomeTeam.Name).ToList();
         }
@@ -151,7 +151,7 @@ namespace Client.Frontend
             ServerSettings.AwayTeam = m_AwayTeam;
             ChangeColors();
 
-            var teams = m_Teams.Values.Select(x => x.Name).OrderBy(x => x.StartsWith("The") ? x.Substring(4) : x);
+            var teams = m_Teams.Values.Select(x => x.Name).OrderBy(x => x.StartsWith("The ") ? x.Substring(4) : x);
             // Rebuilds only the opposite picker so it leaves out the newly chosen away team.
             HomeSelect.Options = teams.Where(x => x != m_AwayTeam.Name).ToList();
         }
