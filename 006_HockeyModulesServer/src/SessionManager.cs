@@ -225,8 +225,8 @@ namespace HockeyModules.Server
         }
 
         /// <summary>
-        /// The pad is registered here before the room join. If the room throws, the pad is left in
-        /// the map.
+        /// The pad is registered here before the room join. If the room throws, the pad is taken out
+        /// again.
         /// </summary>
         void AddToRoom(long connectionId, int id, string playerName)
         {
@@ -242,7 +242,15 @@ namespace HockeyModules.Server
 
             // The room gets the same pad instance that UpdateInputs writes to, and that shared
             // instance is how input reaches the match.
-            m_Room.JoinRoom(id, playerName, m_Inputs[connectionId][id], connectionId);
+            try
+            {
+                m_Room.JoinRoom(id, playerName, m_Inputs[connectionId][id], connectionId);
+            }
+            catch
+            {
+                m_Inputs[connectionId].Remove(id);
+                throw;
+            }
         }
 
         void SendJoinRoomResponse(JoinRoomResponse response, string name, IConnection to)
