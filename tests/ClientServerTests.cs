@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Game;
 using HockeyModules.ClientApi;
 using HockeyModules.ClientApi.CacheObjects;
 using HockeyModules.DataModel;
@@ -137,8 +136,7 @@ public class ClientServerTests : Loopback
     [Fact]
     public void AnAdminSetByPasswordKicksAPlayer()
     {
-        var config = new Configuration { BroadcastServer = false };
-        StartServer(config);
+        var config = StartServer();
         var other = JoinPeer("Bo");
         Connect();
         string result = null;
@@ -160,8 +158,7 @@ public class ClientServerTests : Loopback
     [Fact]
     public void ABannedAddressIsRefusedUntilTheBansAreCleared()
     {
-        var config = new Configuration { BroadcastServer = false };
-        StartServer(config);
+        var config = StartServer();
         var other = JoinPeer("Bo");
         Connect();
         bool done = false;

@@ -90,9 +90,11 @@ public abstract class Loopback : IDisposable
         m_Runner.Server = m_Server;
     }
 
-    protected void StartServer(bool ai = false)
+    protected Configuration StartServer(bool ai = false)
     {
-        StartServer(new Configuration { AIEnabled = ai, BroadcastServer = false });
+        var config = new Configuration { AIEnabled = ai, BroadcastServer = false };
+        StartServer(config);
+        return config;
     }
 
     protected GameController Controller
