@@ -8,10 +8,10 @@ namespace HockeyModules.Server
     {
         IServer m_Server;
 
-        public EmoteRouter(IServer m_Server)
+        public EmoteRouter(IServer server)
         {
-            this.m_Server = m_Server;
-            m_Server.RegisterDtoHandler(typeof(EmoteDto), this);
+            m_Server = server;
+            server.RegisterDtoHandler(typeof(EmoteDto), this);
         }
 
         protected override void Process(IncomingData dto)
