@@ -92,7 +92,7 @@ namespace HockeyModules.Server
             };
 
             var packet = new Packet(EPacketType.AdminCommandResponse, dto);
-            m_Server.Send(to, packet.Serialize(), EDeliveryMethod.ReliableOrdered, 5);
+            m_Server.Send(to, packet.Serialize(), EDeliveryMethod.ReliableOrdered, (int)EMessageChannel.ServerEvents);
         }
 
         void AddAdmin(AdminCommandRequest request, IConnection from)

@@ -20,7 +20,7 @@ namespace HockeyModules.Server
 
             // Every emote is rebroadcast to all clients unchanged, unordered but reliable, on
             // channel 0.
-            m_Server.SendAll(new Packet(EPacketType.Emote, emote).Serialize(), null, EDeliveryMethod.ReliableUnordered, 0);
+            m_Server.SendAll(new Packet(EPacketType.Emote, emote).Serialize(), null, EDeliveryMethod.ReliableUnordered, (int)EMessageChannel.Chat);
         }
     }
 }

@@ -30,7 +30,7 @@ namespace HockeyModules.Server
         {
             var dto = goal.ToDto();
             var packet = new Packet(EPacketType.GoalEvent, dto);
-            m_Server.SendAll(packet.Serialize(), null, EDeliveryMethod.ReliableOrdered, 4);
+            m_Server.SendAll(packet.Serialize(), null, EDeliveryMethod.ReliableOrdered, (int)EMessageChannel.GameEvents);
             Logger.Trace("Goal Event: Scored by {0}, Assists: {1}, {2}", dto.Scorer, dto.Assist1, dto.Assist2);
         }
 
@@ -38,14 +38,14 @@ namespace HockeyModules.Server
         {
             var dto = hit.ToDto();
             var packet = new Packet(EPacketType.HitEvent, dto);
-            m_Server.SendAll(packet.Serialize(), null, EDeliveryMethod.ReliableOrdered, 4);
+            m_Server.SendAll(packet.Serialize(), null, EDeliveryMethod.ReliableOrdered, (int)EMessageChannel.GameEvents);
         }
 
         void SendResetEvent()
         {
             var dto = new ResetDto();
             var packet = new Packet(EPacketType.ResetEvent, dto);
-            m_Server.SendAll(packet.Serialize(), null, EDeliveryMethod.ReliableOrdered, 4);
+            m_Server.SendAll(packet.Serialize(), null, EDeliveryMethod.ReliableOrdered, (int)EMessageChannel.GameEvents);
         }
 
         void SendFaceoffEvent()
@@ -53,7 +53,7 @@ namespace HockeyModules.Server
             // Faceoff carries no data, so a default struct is sent.
             var dto = default(FaceoffDto);
             var packet = new Packet(EPacketType.FaceoffEvent, dto);
-            m_Server.SendAll(packet.Serialize(), null, EDeliveryMethod.ReliableOrdered, 4);
+            m_Server.SendAll(packet.Serialize(), null, EDeliveryMethod.ReliableOrdered, (int)EMessageChannel.GameEvents);
         }
     }
 }

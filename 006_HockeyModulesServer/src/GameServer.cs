@@ -145,7 +145,7 @@ namespace HockeyModules.Server
             m_SoundEvents.Reset();
             var packet = new Packet(EPacketType.HockeyPlayerState, dto);
             // State is unreliable, since a newer snapshot replaces any lost one.
-            m_Server.SendAll(packet.Serialize(), null, EDeliveryMethod.UnreliableSequenced, 4);
+            m_Server.SendAll(packet.Serialize(), null, EDeliveryMethod.UnreliableSequenced, (int)EMessageChannel.GameEvents);
         }
 
         void Disconnect(IMessage message)

@@ -257,7 +257,7 @@ namespace HockeyModules.Server
         {
             var packet = new Packet(EPacketType.JoinRoomResponse, response);
             // The joiner receives its own response first, then everyone else is told.
-            m_Server.Send(to, packet.Serialize(), EDeliveryMethod.ReliableOrdered, 5);
+            m_Server.Send(to, packet.Serialize(), EDeliveryMethod.ReliableOrdered, (int)EMessageChannel.ServerEvents);
 
             // Send all other players the player joined room info
             if (response.Success)
@@ -267,14 +267,14 @@ namespace HockeyModules.Server
                 packet = new Packet(EPacketType.PlayerJoinedRoom, m_Room.Players[response.PlayerId].ToDto());
                 // `to` is passed as the connection to skip, so the joiner is not told about itself
                 // twice.
-                m_Server.SendAll(packet.Serialize(), to, EDeliveryMethod.ReliableOrdered, 5);
+                m_Server.SendAll(packet.Serialize(), to, EDeliveryMethod.ReliableOrdered, (int)EMessageChannel.ServerEvents);
             }
         }
 
         void SendJoinGameResponse(JoinGameResponse response, IConnection to)
         {
             var packet = new Packet(EPacketType.JoinGameResponse, response);
-            m_Server.Send(to, packet.Serialize(), EDeliveryMethod.ReliableOrdered, 5);
+            m_Server.Send(to, packet.Serialize(), EDeliveryMethod.ReliableOrdered, (int)EMessageChannel.ServerEvents);
 
             // Send all other players the player joined game info
             if (response.Success)
@@ -286,14 +286,14 @@ namespace HockeyModules.Server
                     ColorId = response.ColorId
                 });
 
-                m_Server.SendAll(packet.Serialize(), to, EDeliveryMethod.ReliableOrdered, 5);
+                m_Server.SendAll(packet.Serialize(), to, EDeliveryMethod.ReliableOrdered, (int)EMessageChannel.ServerEvents);
             }
         }
 
         void SendPlayerLeftGame(LeaveGameResponse response, IConnection to)
         {
             var packet = new Packet(EPacketType.LeaveGameResponse, response);
-            m_Server.Send(to, packet.Serialize(), EDeliveryMethod.ReliableOrdered, 5);
+            m_Server.Send(to, packet.Serialize(), EDeliveryMethod.ReliableOrdered, (int)EMessageChannel.ServerEvents);
 
             // Send all other players the player left game info
             if (response.Success)
@@ -305,7 +305,7 @@ namespace HockeyModules.Server
 
                 packet = new Packet(EPacketType.PlayerLeftGame, dto);
 
-                m_Server.SendAll(packet.Serialize(), to, EDeliveryMethod.ReliableOrdered, 5);
+                m_Server.SendAll(packet.Serialize(), to, EDeliveryMethod.ReliableOrdered, (int)EMessageChannel.ServerEvents);
             }
         }
 
@@ -320,7 +320,7 @@ namespace HockeyModules.Server
 
             // Passing null skips no one, so every client is told, including any still open on the
             // leaving connection.
-            m_Server.SendAll(packet.Serialize(), null, EDeliveryMethod.ReliableOrdered, 5);
+            m_Server.SendAll(packet.Serialize(), null, EDeliveryMethod.ReliableOrdered, (int)EMessageChannel.ServerEvents);
         }
 
         void SendInitResponse(IConnection connection)
@@ -351,7 +351,7 @@ namespace HockeyModules.Server
             Packet packet = new Packet(EPacketType.InitResponse, initResponse);
 
             // Channel 5 keeps the snapshot in order with the join and leave notices.
-            m_Server.Send(connection, packet.Serialize(), EDeliveryMethod.ReliableOrdered, 5);
+            m_Server.Send(connection, packet.Serialize(), EDeliveryMethod.ReliableOrdered, (int)EMessageChannel.ServerEvents);
 
             Logger.Trace("Sending init response");
         }
