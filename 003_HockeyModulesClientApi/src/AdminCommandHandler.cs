@@ -65,14 +65,14 @@ internal class AdminCommandHandler : IncomingDataHandler
     /// <summary>
     /// Request ids start at 1 and rise by one per request on this handler.
     /// </summary>
-    private void SendAdminCommandRequest(EAdminCommand command, string[] paramaters, Action<AdminCommandResponse> onResponse)
+    private void SendAdminCommandRequest(EAdminCommand command, string[] parameters, Action<AdminCommandResponse> onResponse)
     {
         var currentRequestId = ++m_CurrentRequestId;
         
         var dto = new AdminCommandRequest
         {
-            Parameters = paramaters,
-            NumParameters = paramaters.Length,
+            Parameters = parameters,
+            NumParameters = parameters.Length,
             RequestId = currentRequestId,
             RequestType = command
         };
