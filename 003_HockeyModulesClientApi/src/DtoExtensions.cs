@@ -152,7 +152,7 @@ public static class DtoExtensions
     
     public static Team FromDto(this TeamDto dto)
     {
-        return new Team(dto.Name, dto.PrimaryColor, dto.SecondaryColor, dto.TertiaryColor) { };
+        return new Team(dto.Name, dto.PrimaryColor, dto.SecondaryColor, dto.TertiaryColor);
     }
 
     /// <summary>
