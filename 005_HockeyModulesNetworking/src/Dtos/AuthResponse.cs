@@ -15,10 +15,10 @@ namespace HockeyModules.Networking.Dtos
 		{
 			using (MemoryStream stream = new MemoryStream(data))
 			{
-				using (BinaryReader writer = new BinaryReader(stream))
+				using (BinaryReader reader = new BinaryReader(stream))
 				{
 					// Fewer than four bytes makes ReadInt32 throw EndOfStreamException.
-					Code = writer.ReadInt32();
+					Code = reader.ReadInt32();
 				}
 			}
 		}

@@ -39,26 +39,26 @@ namespace HockeyModules.Networking.Dtos
 		{
 			using (MemoryStream stream = new MemoryStream(data))
 			{
-				using (BinaryReader writer = new BinaryReader(stream))
+				using (BinaryReader reader = new BinaryReader(stream))
 				{
-					PlayerId = writer.ReadInt32();
+					PlayerId = reader.ReadInt32();
 
-					LeftStickX = writer.ReadSingle();
-					LeftStickY = writer.ReadSingle();
+					LeftStickX = reader.ReadSingle();
+					LeftStickY = reader.ReadSingle();
 
-					RightStickX = writer.ReadSingle();
-					RightStickY = writer.ReadSingle();
+					RightStickX = reader.ReadSingle();
+					RightStickY = reader.ReadSingle();
 
 					// Bool order must match Serialize: A, B, X, Y, Start, Select, RTrigger,
 					// LTrigger.
-					A = writer.ReadBoolean();
-					B = writer.ReadBoolean();
-					X = writer.ReadBoolean();
-					Y = writer.ReadBoolean();
-					Start = writer.ReadBoolean();
-					Select = writer.ReadBoolean();
-					RTrigger = writer.ReadBoolean();
-					LTrigger = writer.ReadBoolean();
+					A = reader.ReadBoolean();
+					B = reader.ReadBoolean();
+					X = reader.ReadBoolean();
+					Y = reader.ReadBoolean();
+					Start = reader.ReadBoolean();
+					Select = reader.ReadBoolean();
+					RTrigger = reader.ReadBoolean();
+					LTrigger = reader.ReadBoolean();
 				}
 			}
 		}

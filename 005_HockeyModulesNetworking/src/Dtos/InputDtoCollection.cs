@@ -34,9 +34,9 @@ namespace HockeyModules.Networking.Dtos
 		{
 			using (MemoryStream stream = new MemoryStream(data))
 			{
-				using (BinaryReader writer = new BinaryReader(stream))
+				using (BinaryReader reader = new BinaryReader(stream))
 				{
-					NumInputs = writer.ReadInt32();
+					NumInputs = reader.ReadInt32();
 					// Negative counts, or counts beyond the remaining bytes, throw before anything
 					// is allocated.
 					if (NumInputs < 0 || NumInputs > (stream.Length - stream.Position) / InputDto.SIZE_OF_STRUCT)
@@ -46,7 +46,7 @@ namespace HockeyModules.Networking.Dtos
 					Inputs = new InputDto[NumInputs];
 					for (int i = 0; i < NumInputs; i++)
 					{
-						Inputs[i].Deserialize(writer.ReadBytes(InputDto.SIZE_OF_STRUCT));
+						Inputs[i].Deserialize(reader.ReadBytes(InputDto.SIZE_OF_STRUCT));
 					}
 				}
 			}

@@ -17,11 +17,11 @@ namespace HockeyModules.Networking.Dtos
 		{
 			using (MemoryStream stream = new MemoryStream(data))
 			{
-				using (BinaryReader writer = new BinaryReader(stream))
+				using (BinaryReader reader = new BinaryReader(stream))
 				{
-					Success = writer.ReadBoolean();
-					PlayerId = writer.ReadInt32();
-					RequestId = writer.ReadInt32();
+					Success = reader.ReadBoolean();
+					PlayerId = reader.ReadInt32();
+					RequestId = reader.ReadInt32();
 				}
 			}
 		}
