@@ -29,9 +29,9 @@ namespace HockeyModules.Networking.Dtos
 					{
 						throw new InvalidDataException();
 					}
-					var arr = reader.ReadBytes(NameLength);
+					var nameBytes = reader.ReadBytes(NameLength);
 					// TrimEnd drops the padding, and also any trailing spaces the name really had.
-					Name = Encoding.Unicode.GetString(arr).TrimEnd();
+					Name = Encoding.Unicode.GetString(nameBytes).TrimEnd();
 				}
 			}
 		}

@@ -28,9 +28,9 @@ namespace HockeyModules.Networking.Dtos
 					{
 						throw new InvalidDataException();
 					}
-					var arr = reader.ReadBytes(NameLength);
+					var nameBytes = reader.ReadBytes(NameLength);
 					// TrimEnd removes the padding and any trailing spaces of the name.
-					Name = Encoding.ASCII.GetString(arr).TrimEnd();
+					Name = Encoding.ASCII.GetString(nameBytes).TrimEnd();
 					// The id comes after the name, unlike the declaration order.
 					PlayerId = reader.ReadInt32();
 				}
