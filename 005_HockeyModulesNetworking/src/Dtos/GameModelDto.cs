@@ -20,7 +20,7 @@ namespace HockeyModules.Networking.Dtos
 		/// Room for eight player records (2 × 4) plus both teams and the two Int32 fields.
 		/// InitResponse reads exactly this many bytes.
 		/// </summary>
-		public static int size = (int)(HockeyPlayerModelDto.Size * 2 * 4 + 2 * TeamDto.Size + 4 + 4);
+		public static int size = HockeyPlayerModelDto.Size * 2 * 4 + 2 * TeamDto.Size + 4 + 4;
 
 		public void Deserialize(byte[] data)
 		{
