@@ -93,10 +93,10 @@ namespace Client
                                 // master server response for host list
                                 var hostId = msg.ReadInt64();
                                 var name = msg.ReadString();
-                                var localEndpiont = msg.ReadIPEndPoint();
+                                var localEndpoint = msg.ReadIPEndPoint();
                                 var externalEndpoint = msg.ReadIPEndPoint();
                                 var playerCount = msg.ReadInt32();
-                                ServerHost serverHost = new ServerHost(name, localEndpiont, externalEndpoint, playerCount);
+                                ServerHost serverHost = new ServerHost(name, localEndpoint, externalEndpoint, playerCount);
                                 Debug.Log("Received host: " + name + " - " + externalEndpoint + " | " + serverHost.PlayerCount + "/" + serverHost.MaxPlayers + " - " + serverHost.Spectators);
 
                                 // Keyed by host id, so a repeated reply replaces the earlier
