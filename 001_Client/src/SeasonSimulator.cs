@@ -18,14 +18,14 @@ public class SeasonSimulator
                                      ref List<TeamRecord> standings)
     {
         string team = league.Team;
-        int regularSeasonLenth = league.NumWeeksInRegularSeason;
+        int regularSeasonLength = league.NumWeeksInRegularSeason;
         foreach (var game in games)
         {
             var curRound = game.RoundId;
             // This is where the playoff series get populated
             // 0 indexing means first super-round is numRegSeasonDays.
             // currentRound will only inc by 1 in between super-rounds
-            if (curRound >= regularSeasonLenth) {
+            if (curRound >= regularSeasonLength) {
 
                 // nothing previous round to advance to from then it doesnt need to be done
                 if (String.IsNullOrEmpty(game.AwayTeamName) || String.IsNullOrEmpty(game.HomeTeamName)) {
@@ -37,7 +37,7 @@ public class SeasonSimulator
                     List<string> teamNames = new List<string>();
            
                     // Load the leaders for playoffs
-                    if (curRound == regularSeasonLenth) 
+                    if (curRound == regularSeasonLength) 
                         teamNames = standings.Take(gamesInRound.Count * 2).Select(x => x.Name).ToList();
                     else
                         teamNames = LeagueSaveData.GetGamesByRound(curRound - 1).Select(x => x.Winner).ToList();
