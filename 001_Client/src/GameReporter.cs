@@ -35,8 +35,8 @@ public class GameReporter
         {
             Goal g = new Goal();
 
-            // Team value -1 maps to the home team; any other value maps to the away team.
-            g.ScorerTeam = (int)goalEvent.Scorer.Team == -1 ? game.HomeTeamName : game.AwayTeamName;
+            // ETeam.Home maps to the home team; any other value maps to the away team.
+            g.ScorerTeam = goalEvent.Scorer.Team == ETeam.Home ? game.HomeTeamName : game.AwayTeamName;
             g.AgaisntTeam = g.ScorerTeam == game.AwayTeamName ? game.HomeTeamName : game.AwayTeamName;
 
             // Scorer and both assists are looked up by role on the scoring team. A missing one is
