@@ -27,11 +27,11 @@ public class FrontEndManager : MonoBehaviour
             var rsim = EventSystem.current.GetComponent<RewiredStandaloneInputModule>();
             // UI input is off during loading, which always lasts at least two seconds.
             rsim.enabled = false;
-            var m_LoadFinished = DateTime.UtcNow + TimeSpan.FromSeconds(2.0f);
+            var loadFinished = DateTime.UtcNow + TimeSpan.FromSeconds(2.0f);
 
             TeamSaveData.LoadTeams();
             ClientSettings.LoadSettings();
-            yield return new WaitUntil(() => m_LoadFinished < DateTime.UtcNow);
+            yield return new WaitUntil(() => loadFinished < DateTime.UtcNow);
             LoadingScreen.Instance.ToggleControllerMsg(false);
             LoadingScreen.Instance.Toggle(false);
             rsim.enabled = true;
