@@ -55,10 +55,10 @@ public class LeagueSaveData
         teams.Add(TeamSaveData.Teams[teamName]);
 
         // remove user selected team from the team list
-        List<Team> tmp = TeamSaveData.Teams.Values.Where(x => x.Name != teamName).ToList();
+        List<Team> otherTeams = TeamSaveData.Teams.Values.Where(x => x.Name != teamName).ToList();
 
         // Shuffle the teams for randomness
-        tmp.Shuffle();
+        otherTeams.Shuffle();
 
         // Clamp to the available teams, then drop one if odd, because GenerateGames throws on an
         // odd count. For example, 9 available teams and maxTeams 12 give 8.
@@ -71,7 +71,7 @@ public class LeagueSaveData
 
         // Minus one because the user's team already holds a slot, so maxTeams 8 adds 7 shuffled
         // teams.
-        teams.AddRange(tmp.Take(maxTeams - 1));
+        teams.AddRange(otherTeams.Take(maxTeams - 1));
 
         // save the league
         m_Db.CreateLeague(teamName,
