@@ -42,8 +42,8 @@ public class Server : MonoBehaviour {
 
     private Configuration LoadFromFile() {
 	    // ReadAllText throws if the file is missing, and server start then stops here.
-	    var str = File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "server_settings.json"));
-	    var config = JsonConvert.DeserializeObject<Configuration>(str);
+	    var json = File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "server_settings.json"));
+	    var config = JsonConvert.DeserializeObject<Configuration>(json);
 	    var homeTeam = new Dictionary<ERole, string>();
 	    var awayTeam = new Dictionary<ERole, string>();
 	    // Each role gets a separate generated name for each team; names from the file are
