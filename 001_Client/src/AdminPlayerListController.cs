@@ -66,11 +66,11 @@ public class AdminPlayerListController : MonoBehaviour
 		}
 	}
 
-	AdminPlayerListElement SpawnElement(global::HockeyModules.ClientApi.CacheObjects.Player p)
+	AdminPlayerListElement SpawnElement(HockeyModules.ClientApi.CacheObjects.Player p)
 	{
-		var obj = Instantiate(adminPlayerListElement, m_ListRoot);
-		obj.SetData(p.Name, p.Id, Kick, Ban);
-		return obj;
+		var element = Instantiate(adminPlayerListElement, m_ListRoot);
+		element.SetData(p.Name, p.Id, Kick, Ban);
+		return element;
 	}
 
 	void Kick(int playerId)
