@@ -80,13 +80,13 @@ public class BoxscoreController : MonoBehaviour
 
 	private List<PlayerStatLineViewModel> GetMultiplayerStatLines()
 	{
-		var dict = new Dictionary<string, PlayerStatLineViewModel>();
+		var statLines = new Dictionary<string, PlayerStatLineViewModel>();
 		foreach (var player in ClientApi.Cache.Players.Values)
 		{
 			if (player.Team == EPlayerTeam.Spectator)
 				continue;
 		 	// The key is team plus id, so the same id on two teams gives two lines.
-		 	dict.Add(player.Team+""+player.Id, new PlayerStatLineViewModel()
+		 	statLines.Add(player.Team+""+player.Id, new PlayerStatLineViewModel()
 			{ 
 				Assists = 0,
 				Goals = 0,
@@ -102,13 +102,13 @@ public class BoxscoreController : MonoBehaviour
 
 			if (goalEvent.PlayerScorer != null)
 			{
-				if (dict.TryGetValue(team + "" + goalEvent.PlayerScorer.Id, out vm))
+				if (statLines.TryGetValue(team + "" + goalEvent.PlayerScorer.Id, out vm))
 				{
 					vm.Goals++;
 				}
 				else
 				{
-					dict.Add(goalEvent.Scorer.Team + "" + goalEvent.PlayerScorer.Id, new PlayerStatLineViewModel()
+					statLines.Add(goalEvent.Scorer.Team + "" + goalEvent.PlayerScorer.Id, new PlayerStatLineViewModel()
 					{
 						Assists = 0,
 						Goals = 1,
@@ -119,13 +119,13 @@ public class BoxscoreController : MonoBehaviour
 			}
 			if (goalEvent.PlayerAssist1 != null)
 			{
-				if (dict.TryGetValue(team + "" + goalEvent.PlayerAssist1.Id, out vm))
+				if (statLines.TryGetValue(team + "" + goalEvent.PlayerAssist1.Id, out vm))
 				{
 					vm.Assists++;
 				}
 				else
 				{
-					dict.Add(team + "" + goalEvent.PlayerAssist1.Id, new PlayerStatLineViewModel()
+					statLines.Add(team + "" + goalEvent.PlayerAssist1.Id, new PlayerStatLineViewModel()
 					{
 						Assists = 1,
 						Goals = 0,
@@ -136,13 +136,13 @@ public class BoxscoreController : MonoBehaviour
 			}
 			if (goalEvent.PlayerAssist2 != null)
 			{
-				if (dict.TryGetValue(team + "" + goalEvent.PlayerAssist2.Id, out vm))
+				if (statLines.TryGetValue(team + "" + goalEvent.PlayerAssist2.Id, out vm))
 				{
 					vm.Assists++;
 				}
 				else
 				{
-					dict.Add(team + "" + goalEvent.PlayerAssist2.Id, new PlayerStatLineViewModel()
+					statLines.Add(team + "" + goalEvent.PlayerAssist2.Id, new PlayerStatLineViewModel()
 					{
 						Assists = 1,
 						Goals = 0,
@@ -154,30 +154,30 @@ public class BoxscoreController : MonoBehaviour
 		}
 
 		
-		return dict.Values.ToList();
+		return statLines.Values.ToList();
 	}
 
 	private List<PlayerStatLineViewModel> GetStatLineViewModels()
 	{
-		var list = new List<PlayerStatLineViewModel>();
+		var statLines = new List<PlayerStatLineViewModel>();
 		// In AI games lines come from the game-state roster; Single throws unless exactly one
 		// hockey player has that number.
 		foreach (var player in ClientApi.Cache.GameState.Players.SelectMany(x => x.Value))
 		{
-			var p = ClientApi.Cache.HockeyPlayers
+			var hockeyPlayer = ClientApi.Cache.HockeyPlayers
 								   .SelectMany(x => x.Value)
                                    .Single(x => x.Number == player.Id);
 			var vm = new PlayerStatLineViewModel()
 			{
 				Goals = ClientApi.Cache.Goals.Where(x => x.Scorer.Number == player.Id).Count(), 
 				Assists = ClientApi.Cache.Goals.Where(x => x.Assist1 != null && x.Assist1.Number == player.Id || x.Assist2 != null && x.Assist2.Number == player.Id).Count(),
-				Team = p.Team,
-				Name = p.Name
+				Team = hockeyPlayer.Team,
+				Name = hockeyPlayer.Name
 			};
-			list.Add(vm);
+			statLines.Add(vm);
 		}
 
-		return list;
+		return statLines;
 	}
 
 	void OnEnable()
