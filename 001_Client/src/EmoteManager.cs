@@ -46,10 +46,10 @@ public class EmoteManager : MonoBehaviour
         
         // SingleOrDefault throws if two players are selected by the same id. If none is selected,
         // the emote is skipped.
-        var playerView = ClientApi.Cache.GameState.Players.SelectMany(x => x.Value)
+        var selectedPlayer = ClientApi.Cache.GameState.Players.SelectMany(x => x.Value)
                                                   .SingleOrDefault(x => x.SelectedBy == emote.PlayerId);
 
-        if (playerView == null)
+        if (selectedPlayer == null)
         {
             Debug.LogWarning("Tried to play emote for player id " + emote.PlayerId + " but could not find selected player");
             return;
@@ -58,7 +58,7 @@ public class EmoteManager : MonoBehaviour
         // Picks one of the emote type's names at random. The upper bound is exclusive. A type
         // missing from the JSON throws.
         var ind = UnityEngine.Random.Range(0, Emotes[emote.EmoteType].Length);
-        m_GameView.PlayEmote(playerView.Id, Emotes[emote.EmoteType][ind]);
+        m_GameView.PlayEmote(selectedPlayer.Id, Emotes[emote.EmoteType][ind]);
     }
 
     private void OnDestroy()
