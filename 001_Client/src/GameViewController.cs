@@ -109,8 +109,8 @@ public class GameViewController : MonoBehaviour
         {
             // State players are matched by Id against the hitter's Number. There is no rumble
             // before the first state arrives.
-            var hit = m_StateBuffer[1].Players.SelectMany(x => x.Value).Single(x => x.Id == hitEvent.Hitter.Number);
-            int controllerId = TeamSelectController.GetControllerIdFromPlayerId(hit.SelectedBy);
+            var hitterState = m_StateBuffer[1].Players.SelectMany(x => x.Value).Single(x => x.Id == hitEvent.Hitter.Number);
+            int controllerId = TeamSelectController.GetControllerIdFromPlayerId(hitterState.SelectedBy);
 
             // see if we have a controller associated with this hit and that the player has one too
             if (controllerId != -1)
@@ -194,11 +194,11 @@ public class GameViewController : MonoBehaviour
         SoundFXManager.instance.ToggleSkatingSfx(false);
     }
 
-    private void OnGoal(GoalEvent obj)
+    private void OnGoal(GoalEvent goalEvent)
     {
         // The scorer's Number is the key into the team's player dictionary, so a missing key
         // throws.
-        var player = m_View.HockeyPlayers[obj.Scorer.Team][(int)obj.Scorer.Number];
+        var player = m_View.HockeyPlayers[goalEvent.Scorer.Team][goalEvent.Scorer.Number];
 
         m_Camera.Target = player.transform;
 
