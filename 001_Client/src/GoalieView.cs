@@ -27,7 +27,7 @@ public class GoalieView : MonoBehaviour {
             ClientApi.Cache.Teams[model.Team].PrimaryColor.ToUnityColor(),
             ClientApi.Cache.Teams[model.Team].SecondaryColor.ToUnityColor(),
             ClientApi.Cache.Teams[model.Team].TertiaryColor.ToUnityColor()
-        }.ToList<Color>());
+        });
 
         m_Animator = GetComponent<Animator>();
     }
