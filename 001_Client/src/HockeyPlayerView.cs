@@ -124,8 +124,8 @@ public class HockeyPlayerView : MonoBehaviour {
     }
 
     bool IsLastScorer() {
-        var scorer = ClientApi.Cache.Goals.LastOrDefault();
-        return scorer != null && scorer.Scorer.Team == Team;
+        var lastGoal = ClientApi.Cache.Goals.LastOrDefault();
+        return lastGoal != null && lastGoal.Scorer.Team == Team;
     }
 
     public Vector2 Velocity {
