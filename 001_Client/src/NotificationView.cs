@@ -22,8 +22,8 @@ public class NotificationView : MonoBehaviour
     void Start()
     {
         ClientApi.OnPlayerJoined += NotifyPlayerJoined;
-        ClientApi.OnPlayerJoinedGame += NotifyPlayerPlayerJoinedGame;
-        ClientApi.OnPlayerLeft += NotifyPlayerPlayerLeft;
+        ClientApi.OnPlayerJoinedGame += NotifyPlayerJoinedGame;
+        ClientApi.OnPlayerLeft += NotifyPlayerLeft;
     }
 
     private void NotifyPlayerJoined(Player p)
@@ -31,13 +31,13 @@ public class NotificationView : MonoBehaviour
         Notify(p.Name + " has joined the game");
     }
 
-    private void NotifyPlayerPlayerJoinedGame(Player p)
+    private void NotifyPlayerJoinedGame(Player p)
     {
         // Assumes the player's team is a key in the cached teams.
         Notify(p.Name + " has joined " + ClientApi.Cache.Teams[(ETeam)p.Team].Name);
     }
 
-    private void NotifyPlayerPlayerLeft(Player p)
+    private void NotifyPlayerLeft(Player p)
     {
         Notify(p.Name + " has left the game");
     }
@@ -61,7 +61,7 @@ public class NotificationView : MonoBehaviour
     void OnDestroy()
     {
         ClientApi.OnPlayerJoined -= NotifyPlayerJoined;
-        ClientApi.OnPlayerJoinedGame -= NotifyPlayerPlayerJoinedGame;
-        ClientApi.OnPlayerLeft -= NotifyPlayerPlayerLeft;
+        ClientApi.OnPlayerJoinedGame -= NotifyPlayerJoinedGame;
+        ClientApi.OnPlayerLeft -= NotifyPlayerLeft;
     }
 }
