@@ -42,25 +42,25 @@ public class PlayerListView : MenuScreen
     /// </summary>
     public bool SetListElementState(int id, EPlayerTeam team, int colorId)
     {
-        PlayerListElement elementData;
-        if (m_PlayerList.TryGetValue(id, out elementData))
+        PlayerListElement element;
+        if (m_PlayerList.TryGetValue(id, out element))
         {
-            elementData.SetTeam(team);
+            element.SetTeam(team);
             switch (team)
             {
                 case EPlayerTeam.Home:
                     // SetParent without the worldPositionStays argument keeps world position by
                     // default, unlike the spawn call.
-                    elementData.transform.SetParent(HomeRoot);
-                    elementData.SetColor(ViewSettings.Instance.GetPlayerColor(colorId));
+                    element.transform.SetParent(HomeRoot);
+                    element.SetColor(ViewSettings.Instance.GetPlayerColor(colorId));
                     break;
                 case EPlayerTeam.Spectator:
-                    elementData.transform.SetParent(PlayerListRoot);
-                    elementData.SetColor(NeutralColor);
+                    element.transform.SetParent(PlayerListRoot);
+                    element.SetColor(NeutralColor);
                     break;
                 case EPlayerTeam.Away:
-                    elementData.transform.SetParent(AwayRoot);
-                    elementData.SetColor(ViewSettings.Instance.GetPlayerColor(colorId));
+                    element.transform.SetParent(AwayRoot);
+                    element.SetColor(ViewSettings.Instance.GetPlayerColor(colorId));
                     break;
                 default:
                     Debug.LogError("Unhandled player list element state: " + team);
