@@ -29,19 +29,19 @@ public class TeamSelectController : MonoBehaviour
 	{
 		// A missing match and a real pair of controller 0 with player 0 both equal the default
 		// pair, so both return -1.
-		var r = m_ControllerIdToGameIdMap.SingleOrDefault(x => x.Value == playerId);
-		if (!r.Equals(default(KeyValuePair<int,int>)))
-			return r.Key;
+		var mapping = m_ControllerIdToGameIdMap.SingleOrDefault(x => x.Value == playerId);
+		if (!mapping.Equals(default(KeyValuePair<int,int>)))
+			return mapping.Key;
 		// -1 means no controller is mapped to this player.
 		return -1;
 	}
 	
 	public static int GetPlayerIdFromControllerId(int controllerId)
 	{
-		int r = -1;
-		if (!m_ControllerIdToGameIdMap.TryGetValue(controllerId, out r))
-			r = -1;
-		return r;
+		int playerId = -1;
+		if (!m_ControllerIdToGameIdMap.TryGetValue(controllerId, out playerId))
+			playerId = -1;
+		return playerId;
 	}
 
 	void Awake()
@@ -67,9 +67,9 @@ public class TeamSelectController : MonoBehaviour
 		/// <summary>
 		/// The first argument is the controller id, not the game id.
 		/// </summary>
-		public PlayerSelectModel(int id, int gameId, HockeyModules.ClientApi.CacheObjects.EPlayerTeam team)
+		public PlayerSelectModel(int controllerId, int gameId, HockeyModules.ClientApi.CacheObjects.EPlayerTeam team)
 		{
-			ControllerId = id;
+			ControllerId = controllerId;
 			GameId = gameId;
 			Team = team;
 		}
