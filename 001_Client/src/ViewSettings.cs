@@ -17,13 +17,13 @@ public class ViewSettings : MonoBehaviour {
     }
 
     /// <summary>
-    /// Indexed by player id; any id outside the array, including negative ones, gets white.
+    /// Indexed by colour id; any id outside the array, including negative ones, gets white.
     /// </summary>
     public Color[] PlayerColors = {Color.gray, Color.red, Color.blue, Color.green, Color.yellow};
     public Color Grey;
-    public Color GetPlayerColor(int playerId) {
-        if(playerId > -1 && PlayerColors.Length > playerId) {
-            return PlayerColors[playerId];
+    public Color GetPlayerColor(int colorId) {
+        if(colorId > -1 && PlayerColors.Length > colorId) {
+            return PlayerColors[colorId];
         } else {
             return Color.white;
         }
