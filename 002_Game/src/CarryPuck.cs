@@ -67,11 +67,11 @@ internal class CarryPuck : State
 	{
 		if (target != null)
 		{
-			Vector vector = AIHelpers.FindSafePassVector(m_Player, target);
+			Vector passVector = AIHelpers.FindSafePassVector(m_Player, target);
 			// The receiver is told the passer's position and the pass vector before the puck is
 			// released, so it can begin moving to meet it.
-			MessageRouter.Instance.SendMessage(m_Player.Team, MessageRouter.EMessageType.ReceivePass, target.Number, new object[] { m_Player.Position, vector });
-			m_Player.Pass(vector);
+			MessageRouter.Instance.SendMessage(m_Player.Team, MessageRouter.EMessageType.ReceivePass, target.Number, new object[] { m_Player.Position, passVector });
+			m_Player.Pass(passVector);
 		}
 	}
 
@@ -81,37 +81,37 @@ internal class CarryPuck : State
 	/// </summary>
 	public Vector LookForDestination()
 	{
-		Vector vector = m_Player.Position;
+		Vector bestSpot = m_Player.Position;
 		// Any real score beats -1, so a spot is chosen unless every score is at or below -1, in
 		// which case the current position is kept.
-		float num = -1f;
+		float bestScore = -1f;
 		for (int i = -12; i <= 12; i += 2)
 		{
 			if (m_Player.Team == ETeam.Home)
 			{
 				for (int j = 25; j >= 10; j -= 2)
 				{
-					Vector vector2 = new Vector(j, i, 0.0);
-					float offensiveSpotScore = AIHelpers.GetOffensiveSpotScore(vector2, m_Player.Team);
-					if (offensiveSpotScore > num)
+					Vector spot = new Vector(j, i, 0.0);
+					float offensiveSpotScore = AIHelpers.GetOffensiveSpotScore(spot, m_Player.Team);
+					if (offensiveSpotScore > bestScore)
 					{
-						vector = vector2;
-						num = offensiveSpotScore;
+						bestSpot = spot;
+						bestScore = offensiveSpotScore;
 					}
 				}
 				continue;
 			}
-			for (int num2 = -25; num2 <= -10; num2 += 2)
+			for (int j = -25; j <= -10; j += 2)
 			{
-				Vector vector3 = new Vector(num2, i, 0.0);
-				float offensiveSpotScore2 = AIHelpers.GetOffensiveSpotScore(vector3, m_Player.Team);
-				if (offensiveSpotScore2 > num)
+				Vector spot = new Vector(j, i, 0.0);
+				float offensiveSpotScore = AIHelpers.GetOffensiveSpotScore(spot, m_Player.Team);
+				if (offensiveSpotScore > bestScore)
 				{
-					vector = vector3;
-					num = offensiveSpotScore2;
+					bestSpot = spot;
+					bestScore = offensiveSpotScore;
 				}
 			}
 		}
-		return vector;
+		return bestSpot;
 	}
 }
