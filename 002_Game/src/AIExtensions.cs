@@ -11,11 +11,11 @@ public static class AIExtensions
 	/// </summary>
 	public static Vector GetPassVector(this HockeyPlayerPhysics from, HockeyPlayerPhysics to, float puckMass)
 	{
-		float num = from.PassPower / puckMass;
+		float passSpeed = from.PassPower / puckMass;
 		// Travel time is distance over speed, e.g. 10 units at speed 20 gives 0.5, so a receiver
 		// moving at 4 is led by 2 units.
-		double num2 = Vector.Distance(from.Position, to.Position) / (double)num;
-		Vector arrive = to.Position + to.Velocity * num2;
+		double travelTime = Vector.Distance(from.Position, to.Position) / passSpeed;
+		Vector arrive = to.Position + to.Velocity * travelTime;
 		return arrive - from.Position;
 	}
 }
