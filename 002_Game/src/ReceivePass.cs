@@ -37,7 +37,7 @@ internal class ReceivePass : State
 		{
 			m_AI.ChangeState(PlayerAIStateMachine.ECommand.OneTimer);
 		}
-		else if (AIHelpers.DistanceFromPuck(m_Player) < 4.0 && m_Player.State == EPlayerState.Skating)
+		else if (AIHelpers.DistanceFromPuck(m_Player) < CHASE_DISTANCE && m_Player.State == EPlayerState.Skating)
 		{
 			m_AI.ChangeState(PlayerAIStateMachine.ECommand.ChasePuck);
 		}
