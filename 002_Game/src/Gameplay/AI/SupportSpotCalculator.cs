@@ -56,7 +56,7 @@ namespace Game.Gameplay.AI
             // The one-point bonus applies only outside the offensive zone, when on the given side
             // of the puck.
             if (AIHelpers.GetZone(team, position) < EZone.Offense && left)
-                result += 1f;
+                result += k_UpIce;
 
             result += IsOpenScore(position, team, model);
 
