@@ -78,8 +78,8 @@ namespace Game.Gameplay.AI
         private static float IsOpenScore(HockeyModules.DataModel.Vector position, HockeyModules.DataModel.ETeam team, GamePhysicsModel model, bool all = true)
         {
             // First() throws if the chosen player collection is empty.
-            var enumerable = all ? model.HockeyPlayers.SelectMany(x => x.Value) : model.HockeyPlayers[team];
-            HockeyPlayerPhysics nearestPlayer = enumerable.OrderBy(player => Vector.Distance(position, player.Position)).First();
+            var players = all ? model.HockeyPlayers.SelectMany(x => x.Value) : model.HockeyPlayers[team];
+            HockeyPlayerPhysics nearestPlayer = players.OrderBy(player => Vector.Distance(position, player.Position)).First();
             // The score grows with distance to the nearest player and caps at 3 once that player
             // is k_ThreatRange (3) away; e.g. 1.5 away gives 0.5 * 3 = 1.5.
             return (float)Math.Min((Vector.Distance(position, nearestPlayer.Position) / k_ThreatRange), 1.0f) * k_IsOpen;
