@@ -168,10 +168,10 @@ namespace Game.Gameplay.AI
         public static bool IsPuckComingTowardMe ( this HockeyPlayerPhysics player )
         {
             Vector toMe = player.Position - s_Model.Puck.Position;
-            // The name says dot, but this is an angle: the pass counts as incoming only when the
-            // puck's velocity is within 2 of the direction to the player.
-            double dot = Vector.Angle(toMe, s_Model.Puck.Velocity);
-            return dot < k_PassToAngleTolerance;
+            // The pass counts as incoming only when the puck's velocity is within 2 of the
+            // direction to the player.
+            double angle = Vector.Angle(toMe, s_Model.Puck.Velocity);
+            return angle < k_PassToAngleTolerance;
         }
 
         public static bool IsControllingPuck ( this HockeyPlayerPhysics player )
