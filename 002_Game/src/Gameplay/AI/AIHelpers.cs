@@ -48,11 +48,11 @@ namespace Game.Gameplay.AI
         public static HockeyPlayerPhysics GetClosestToPuck ( ETeam team )
         {
             Vector puckPos = s_Model.Puck.Position;
-            var dangerMen = s_Model.HockeyPlayers[team];
+            var teamPlayers = s_Model.HockeyPlayers[team];
 
             // Players ahead of the puck have their distance doubled. For example, a player 4 units
             // away on the wrong side ranks the same as one 8 units away behind the puck.
-            return dangerMen.OrderBy(p => Vector.Distance(p.Position, puckPos) * (IsBehindPuck(p.Position, team) ? 1 : 2)).First();
+            return teamPlayers.OrderBy(p => Vector.Distance(p.Position, puckPos) * (IsBehindPuck(p.Position, team) ? 1 : 2)).First();
         }
 
         public static bool IsBehindPuck ( Vector pos, ETeam team )
