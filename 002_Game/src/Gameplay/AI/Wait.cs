@@ -45,8 +45,7 @@ namespace Game.Gameplay.AI
                 return;
             }
 
-            HockeyPlayerPhysics player = this.m_Player;
-            if ((player.Position - this.m_AI.HomePosition).Magnitude > AIConfig.Instance.LEASH_DISTANCE)
+            if ((this.m_Player.Position - this.m_AI.HomePosition).Magnitude > AIConfig.Instance.LEASH_DISTANCE)
             {
                 this.m_AI.ChangeState(PlayerAIStateMachine.ECommand.ReturnHome);
                 return;
