@@ -218,8 +218,7 @@ namespace Game.Physics
 		{
 			// Nearest to lineStart along the full line. An empty result gives Vector2.zero through
 			// FirstOrDefault.
-			var o=FindEllipseSegmentIntersections(rect, lineStart, lineEnd, false).OrderBy(x => Vector2.Distance(x, lineStart)).FirstOrDefault();
-			return o;
+			return FindEllipseSegmentIntersections(rect, lineStart, lineEnd, false).OrderBy(x => Vector2.Distance(x, lineStart)).FirstOrDefault();
 		}
 	}
 }
