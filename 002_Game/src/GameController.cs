@@ -170,23 +170,23 @@ namespace Game
         /// </summary>
         public void RemovePlayer(int id)
         {
-            PlayerControls value;
-            if (!m_Controls.TryGetValue(id, out value))
+            PlayerControls controls;
+            if (!m_Controls.TryGetValue(id, out controls))
                 throw new LeaveGameException("Player {0} was not found on any team.", id);
-            m_AvailableColors.Push(value.ColorId);
+            m_AvailableColors.Push(controls.ColorId);
 
             m_Controls.Remove(id);
             
             if (!m_Model.AIEnabled)
             {
-                if (m_GamePhysicsModel.Puck.Owner == value.Selected)
+                if (m_GamePhysicsModel.Puck.Owner == controls.Selected)
                 {
                     m_GamePhysicsModel.Puck.CancelPossession(true);
                 }
-                value.Selected.gameObject.SetActive(false);
-                value.Selected.transform.position = m_InactivePlayerPos.ToUnityVector3();
+                controls.Selected.gameObject.SetActive(false);
+                controls.Selected.transform.position = m_InactivePlayerPos.ToUnityVector3();
             }
-            value.Destroy();
+            controls.Destroy();
         }
 
         /// <summary>
