@@ -75,12 +75,12 @@ namespace Game.Physics
 
         private GoaliePhysics SpawnGoalie ( Goalie goalie )
         {
-            var goaliePRefab = Instantiate(GoaliePrefab, transform);
+            var newGoalie = Instantiate(GoaliePrefab, transform);
             // Places the goalie at x = 24 times the team's integer value, so the sign of ETeam
             // decides which end it stands at.
-            goaliePRefab.transform.position = new Vector3(24 * (int)goalie.Team, 0, 0);
-            goaliePRefab.Initialize(goalie);
-            return goaliePRefab;
+            newGoalie.transform.position = new Vector3(24 * (int)goalie.Team, 0, 0);
+            newGoalie.Initialize(goalie);
+            return newGoalie;
         }
     }
 }
