@@ -30,7 +30,7 @@ namespace Game.Physics
         public ETeam Team { get { return m_Model.Team; } }
         public Vector Position { get { return transform.position.FromUnityVector(); } }
 
-        private Rigidbody2D m_Rigidybody;
+        private Rigidbody2D m_Rigidbody;
         private PuckPhysics m_Puck;
         private Stamina m_Stamina;
 
@@ -50,7 +50,7 @@ namespace Game.Physics
 
         void Awake()
         {
-            m_Rigidybody = GetComponent<Rigidbody2D>();
+            m_Rigidbody = GetComponent<Rigidbody2D>();
             m_Puck = FindObjectOfType<PuckPhysics>();
             if (m_Puck == null)
             {
@@ -135,7 +135,7 @@ namespace Game.Physics
 
             // Each step moves a fixed distance Speed toward the target, not the full remaining
             // gap.
-            m_Rigidybody.MovePosition(transform.position + move.normalized * Speed);
+            m_Rigidbody.MovePosition(transform.position + move.normalized * Speed);
 
         }
 
