@@ -85,7 +85,7 @@ namespace Game.Physics
             // Dividing by segments - 1 makes the first and last points land exactly on the arc
             // ends, e.g. 20 segments of a quarter turn gives 19 steps of about 4.7°.
             float theta = arcAngle / (segments - 1);
-            float tangetialFactor = Mathf.Tan(theta);
+            float tangentialFactor = Mathf.Tan(theta);
             float radialFactor = Mathf.Cos(theta);
 
             float x = radius * Mathf.Cos(startAngle);
@@ -100,8 +100,8 @@ namespace Game.Physics
 
                 // Step along the tangent, then pull back toward the radius by cos(theta); this
                 // keeps the point on the circle for each step.
-                x += tx * tangetialFactor;
-                y += ty * tangetialFactor;
+                x += tx * tangentialFactor;
+                y += ty * tangentialFactor;
 
                 x *= radialFactor;
                 y *= radialFactor;
