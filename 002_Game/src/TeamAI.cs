@@ -58,7 +58,7 @@ namespace Game
 				{
 					if (!selectedPlayers.Contains(ai.Player))
 					{
-						AIHelpers.SetArrivePoint(ai.Player, AIConfig.Instance.Positions[EAIState.Defense][ai.Player.Role].FromUnityVector() * (double)(int)m_Team);
+						AIHelpers.SetArrivePoint(ai.Player, AIConfig.Instance.Positions[EAIState.Defense][ai.Player.Role].FromUnityVector() * (int)m_Team);
 					}
 				});
 				return;
@@ -99,7 +99,7 @@ namespace Game
 			m_ClosestToPuck = AIHelpers.GetClosestToPuck(m_Team);
 			m_Players.ForEach(delegate(PlayerAI ai)
 			{
-				ai.SetHomePosition(AIConfig.Instance.Positions[m_State][ai.Player.Role].FromUnityVector() * (double)(int)m_Team);
+				ai.SetHomePosition(AIConfig.Instance.Positions[m_State][ai.Player.Role].FromUnityVector() * (int)m_Team);
 				if (!selectedPlayers.Contains(ai.Player))
 				{
 					ai.Update();
