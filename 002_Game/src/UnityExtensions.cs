@@ -38,7 +38,7 @@ namespace Game
         /// </summary>
         public static Color ToUnityColor(this TeamColor color)
         {
-            return new Color((float)color.Red, (float)color.Green, (float)color.Blue);
+            return new Color(color.Red, color.Green, color.Blue);
         }
 
         public static TeamColor FromUnityColor(this Color color)
