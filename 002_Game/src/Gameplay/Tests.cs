@@ -14,9 +14,9 @@ namespace Game.Gameplay
             for ( int i = 0; i < 100; i++ )
             {
                 ETeam team = i % 2 == 0 ? ETeam.Away : ETeam.Home;
-                // Scorer numbers come from 1 to 5 when the team value is -1, and from 6 to 10
+                // Scorer numbers come from 1 to 5 when the team is Home, and from 6 to 10
                 // otherwise. Roughly one value in a hundred is replaced with -1.
-                var goal = new Goal(team, UnityEngine.Random.Range(1, 1000), TimeSpan.MaxValue, (int)team == -1 ? UnityEngine.Random.Range(1, 6) : UnityEngine.Random.Range(6, 11), UnityEngine.Random.Range(0, 100) == 0 ? -1 : UnityEngine.Random.Range(0, 100), UnityEngine.Random.Range(0, 100) == 1 ? -1 : UnityEngine.Random.Range(0, 100), UnityEngine.Random.Range(1, 2), UnityEngine.Random.Range(0, 100) == 0 ? -1 : UnityEngine.Random.Range(0, 100), UnityEngine.Random.Range(0, 100) == 0 ? -1 : UnityEngine.Random.Range(0, 100));
+                var goal = new Goal(team, UnityEngine.Random.Range(1, 1000), TimeSpan.MaxValue, team == ETeam.Home ? UnityEngine.Random.Range(1, 6) : UnityEngine.Random.Range(6, 11), UnityEngine.Random.Range(0, 100) == 0 ? -1 : UnityEngine.Random.Range(0, 100), UnityEngine.Random.Range(0, 100) == 1 ? -1 : UnityEngine.Random.Range(0, 100), UnityEngine.Random.Range(1, 2), UnityEngine.Random.Range(0, 100) == 0 ? -1 : UnityEngine.Random.Range(0, 100), UnityEngine.Random.Range(0, 100) == 0 ? -1 : UnityEngine.Random.Range(0, 100));
                 GameEvents.Instance.AddEvent(goal);
             }
         }
