@@ -116,7 +116,7 @@ namespace Game
             m_Selection.AddReceivedEvent(PlayerReceivedPuck);
             // Picks the free skater nearest the puck; skaters already held by other pads of this
             // team are excluded.
-            if(!TrySetSelected(m_Selection.GetClosesSelectable(m_Model.Puck.Position, Selected, new HashSet<int>(m_GameController.GetSelectedPlayers(team).Values))))
+            if(!TrySetSelected(m_Selection.GetClosestSelectable(m_Model.Puck.Position, Selected, new HashSet<int>(m_GameController.GetSelectedPlayers(team).Values))))
             {
                 Debug.LogError("No Selectable players found when trying to join team.");
             }
@@ -190,7 +190,7 @@ namespace Game
                 // Without the puck, B switches to another free skater rather than passing.
                 if (m_Input.IsButtonPressed(EGamePadButton.B))
                 {
-                    TrySetSelected(m_Selection.GetClosesSelectable(m_Model.Puck.Position, Selected, new HashSet<int>(m_GameController.GetSelectedPlayers(m_Team).Values)));
+                    TrySetSelected(m_Selection.GetClosestSelectable(m_Model.Puck.Position, Selected, new HashSet<int>(m_GameController.GetSelectedPlayers(m_Team).Values)));
                 }
                 if(m_Input.IsButtonPressed(EGamePadButton.X))
                 {

@@ -24,7 +24,7 @@ namespace Game
             m_SelectablePlayers = new List<HockeyPlayerPhysics>(selectablePlayers);
         }
 
-        public HockeyPlayerPhysics GetClosesSelectable(Vector position, HockeyPlayerPhysics currentSelection, HashSet<int> selectedPlayers)
+        public HockeyPlayerPhysics GetClosestSelectable(Vector position, HockeyPlayerPhysics currentSelection, HashSet<int> selectedPlayers)
         {
             // Repeated presses within 0.5 s move to the next skater in the last sorted order; an
             // empty list makes this modulo throw.
