@@ -122,7 +122,7 @@ public class ClientServerTests : Loopback
         game.Physics.Puck.CancelPossession(false);
         shooter.transform.position = mouth;
         shooter.Velocity = Vector.Zero;
-        game.Physics.Puck.GainPossesion(shooter);
+        game.Physics.Puck.GainPossession(shooter);
         shooter.GainPossession(game.Physics.Puck);
 
         shooter.Shoot(new Vector(1, 0), 1);

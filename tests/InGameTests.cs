@@ -253,7 +253,7 @@ public class InGameTests : Loopback
         physics.Puck.CancelPossession(false);
         selected.transform.position = new Vector3(26.3f, 0);
         selected.Velocity = Vector.Zero;
-        physics.Puck.GainPossesion(selected);
+        physics.Puck.GainPossession(selected);
         selected.GainPossession(physics.Puck);
         selected.Shoot(new Vector(1, 0), 1);
         Assert.True(Run(() => jumbotron.GoalRoot.activeSelf && SoundFXManager.instance.Sounds[(int)ESoundEvent.Goal].isPlaying));

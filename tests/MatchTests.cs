@@ -112,7 +112,7 @@ public class MatchTests
         physics.Puck.CancelPossession(false);
         shooter.transform.position = mouth;
         shooter.Velocity = Vector.Zero;
-        physics.Puck.GainPossesion(shooter);
+        physics.Puck.GainPossession(shooter);
         shooter.GainPossession(physics.Puck);
 
         shooter.Shoot(new Vector(1, 0), 1);
@@ -165,7 +165,7 @@ public class MatchTests
         Action carry = () =>
         {
             puck.CancelPossession(false);
-            puck.GainPossesion(carrier);
+            puck.GainPossession(carrier);
             carrier.GainPossession(puck);
         };
         carry();

@@ -376,7 +376,7 @@ namespace Game.Physics
                     // record the owner, so they stay paired.
                     if (!p.WasShot && p.Owner == null && p.Owner != this)
                     {
-                        p.GainPossesion(this);
+                        p.GainPossession(this);
                         this.GainPossession(p);
                     }
                     break;

@@ -106,7 +106,7 @@ namespace Game.Physics
             }
         }
 
-        public void GainPossesion(HockeyPlayerPhysics player)
+        public void GainPossession(HockeyPlayerPhysics player)
         {
             m_Owner = player;
             m_Rigidbody.velocity = Vector2.zero;
