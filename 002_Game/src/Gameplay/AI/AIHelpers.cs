@@ -83,7 +83,7 @@ namespace Game.Gameplay.AI
             foreach ( var enemy in enemyReference )
             {
                 double dist = Vector.Distance(player.Position, enemy.Position);
-                // Only enemies in the Normal state count as threats, so stunned or busy enemies
+                // Only enemies in the Skating state count as threats, so stunned or busy enemies
                 // are ignored.
                 if ( dist < k_ThreatRange && enemy.State == EPlayerState.Skating )
                 {
