@@ -39,8 +39,8 @@ namespace HockeyModules.DataModel
                 return Vector.Zero;
 
             // desired velocity away from target point
-            var vec = Vector.NormalizeOrDefault(pos - target) * maxSpeed;
-            return vec - velocity;
+            var desiredVelocity = Vector.NormalizeOrDefault(pos - target) * maxSpeed;
+            return desiredVelocity - velocity;
         }
 
         public Vector Arrive(Vector targetPos, Vector pos, Vector velocity, float maxSpeed, Deceleration deceleration)
